@@ -1,0 +1,55 @@
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+/// <summary>
+/// Plays a named sound once the countdown in time runs out, at go's position or at soundPosition.
+/// </summary>
+[UIHint(UIHint.Variable)]
+[Tooltip("Custom actions")]
+public class FSM_PlaySound : FsmStateAction
+{
+    private Game.Entity entity;
+
+    public FsmGameObject go = new FsmGameObject();
+    public FsmFloat time = new FsmFloat();
+    public FsmString soundName = new FsmString();
+    public FsmVector3 soundPosition = new FsmVector3();
+
+    public override void Reset()
+    {
+        base.Reset();
+        go.Value = null;
+        time.Value = 0;
+        soundName.Value = null;
+    }
+
+    public override void OnUpdate()
+    {
+        if (entity == null) return;
+
+        // The countdown writes into the FsmFloat, so a shared variable stays below zero after
+        // firing.
+        time.Value -= Time.deltaTime;
+        if (time.Value < 0)
+        {
+            Vector3 p;
+
+            if (soundPosition.Value.sqrMagnitude > 0) p = soundPosition.Value;
+            else p = entity.transform.position;
+
+            // The position depends on go, not on the computed p.
+            Game.Services.SoundManager.GetInstance().PlaySound(go.Value == null ? soundPosition.Value : go.Value.transform.position,
+                soundName.Value, false, -1f);
+
+            Finish();
+        }
+    }
+
+    public override void OnEnter()
+    {
+        if (go.Value != null)
+        {
+            entity = go.Value.GetComponent<Game.Entity>();
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using uFrame.Kernel;
+using UnityEngine;
+namespace Game.Classes.Goals
+{
+	public class TaskFinishedGoal : BaseGoal
+	{
+		private string[] guids;
+
+		private List<string> dGuids;
+
+		private int count;
+
+		private string ev;
+
+		private string[] attention;
+
+		public TaskFinishedGoal(IniSectionAccessor accessor) : base(accessor)
+		{
+			this.guids = accessor.GetStringArray("param");
+			// Needs one matching event per listed guid; an empty param list makes the goal
+			// complete at once.
+			this.count = this.guids.Length;
+			this.ev = accessor.GetString("event", string.Empty);
+			this.dGuids = new List<string>(this.guids);
+			this.attention = accessor.GetStringArray("attention");
+		}
+
+		public override bool IsComplete()
+		{
+			return this.count == 0;
+		}
+
+		public override string GetDescription()
+		{
+			return this.header;
+		}
+
+		public override void OnEvent(string ev, params object[] data)
+		{
+			base.OnEvent(ev, data);
+			// The guid array is searched as objects, so a guid is matched by value against the
+			// string in data[0].
+			if (this.ev == ev.ToLower() && data.Length > 0 && data[0] is string && Array.IndexOf<object>(this.guids, data[0]) > -1)
+			{
+				// A repeated event for the same guid lowers count again, even though dGuids no
+				// longer holds it.
+				this.count--;
+				this.dGuids.Remove(data[0] as string);
+			}
+		}
+
+		public override GameObject[] GetTargets()
+		{
+			ResourceMapEntity[] array = UnityEngine.Object.FindObjectsOfType<ResourceMapEntity>();
+			List<GameObject> list = new List<GameObject>();
+			for (int i = 0; i < array.Length; i++)
+			{
+				ResourceMapEntity resourceMapEntity = array[i];
+				// Highlights the guids still pending; an entity listed in attention is added once
+				// for each pending guid.
+				for (int j = 0; j < this.dGuids.Count; j++)
+				{
+					if (resourceMapEntity.guid == this.dGuids[j] || Array.IndexOf<string>(this.attention, resourceMapEntity.guid) > -1)
+					{
+						list.Add(resourceMapEntity.gameObject);
+					}
+				}
+			}
+			return list.ToArray();
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Game.Components
+{
+	/// <summary>
+	/// Slot with "enabled" and "disabled" children, of which exactly one is shown.
+	/// </summary>
+	public class UIClipSlot : MonoBehaviour {
+
+		private GameObject enabled;
+		private GameObject disabled;
+
+		public void Awake()
+		{
+			enabled = transform.FindChild("enabled").gameObject;
+			disabled = transform.FindChild("disabled").gameObject;
+		}
+
+		public void ToggleVisible(bool flag)
+		{
+			gameObject.SetActive(flag);
+		}
+
+		public void ToggleEnabled(bool flag)
+		{
+
+			// Looks the children up again if ToggleEnabled runs before Awake.
+			if(enabled == null || disabled == null) {
+				enabled = transform.FindChild("enabled").gameObject;
+				disabled = transform.FindChild("disabled").gameObject;
+			}
+
+			if(enabled != null && disabled != null) {
+
+				enabled.SetActive(flag);
+				disabled.SetActive(!flag);
+				
+			} 
+		}
+	}
+
+}
