@@ -1,6 +1,5 @@
 using Assets.Game.Services;
 using Game.Services;
-using TeamUtility.IO;
 using uFrame.Kernel;
 using UniRx;
 using UnityEngine;

@@ -3,7 +3,6 @@ using UniRx;
 using System;
 using Game.Interfaces;
 using Game.Services;
-using Game.Invert.Atlases;
 
 
 namespace Game.Classes
@@ -431,7 +430,7 @@ namespace Game.Classes
         {
             switch (taskStatus)
             {
-                case Task.eTaskStatus.INIT:
+                case Task.eTaskStatus.PENDING:
                     {
                         Publish(new ShowTaskMarkerCmd() {
                                         target = this

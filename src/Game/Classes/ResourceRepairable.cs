@@ -1,10 +1,7 @@
 using UnityEngine;
 using Game.Services;
-using Invert.uFrame;
-using Game.Invert.Atlases;
 using System.Collections.Generic;
 using UniRx;
-using Ch.sycoforge.Decal;
 
 namespace Game.Classes
 {

@@ -3,8 +3,6 @@ using Game;
 using System.Linq;
 using System.Collections.Generic;
 using Game.Services;
-using Invert.uFrame;
-using Game.Invert.Atlases;
 
 namespace Game.Classes
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Game.Services;
-using Invert.uFrame;
-using Game.Invert.Atlases;
 using UniRx;
 
 namespace Game.Classes

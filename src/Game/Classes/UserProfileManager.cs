@@ -39,9 +39,9 @@ namespace Game.Classes
 			            {
 			                // A name listed in profiles.dat whose own file fails the check is
 			                // rebuilt as a fresh profile, so its saved progress is not restored.
-			                if (BinarySerializer.CheckDeserialize(UserProfileManager.GetSaveDirectory() + Path.Combine(UserProfileManager.GetHash(tmp[i]), "profile.dat")))
+			                if (BinarySerializer.CheckDeserialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(tmp[i]), "profile.dat")))
 			                {
-			                    profiles[i] = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + Path.Combine(UserProfileManager.GetHash(tmp[i]), "profile.dat")) as UserProfile;
+			                    profiles[i] = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(tmp[i]), "profile.dat")) as UserProfile;
 			                }
 			                else
 			                {
@@ -77,7 +77,7 @@ namespace Game.Classes
 		{
 			string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
 
-			path = Path.Combine(path, "PelbeVik/TelraNo/VikingBrothers2/SE/");
+			path = System.IO.Path.Combine(path, "PelbeVik/TelraNo/VikingBrothers2/SE/");
 
 			if (!Directory.Exists(path))
 			{
@@ -108,8 +108,8 @@ namespace Game.Classes
 		{
 			// The file has to go before the folder, because a non-recursive Directory.Delete fails
 			// on a folder that is not empty.
-			File.Delete(UserProfileManager.GetSaveDirectory() + Path.Combine(UserProfileManager.GetHash(profiles[idx].name), "profile.dat"));
-			Directory.Delete(Path.Combine(UserProfileManager.GetSaveDirectory(), UserProfileManager.GetHash(profiles[idx].name)));
+			File.Delete(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(profiles[idx].name), "profile.dat"));
+			Directory.Delete(System.IO.Path.Combine(UserProfileManager.GetSaveDirectory(), UserProfileManager.GetHash(profiles[idx].name)));
 
 			List<UserProfile> list = new List<UserProfile>(profiles);
 			list.RemoveAt(idx);
@@ -145,7 +145,7 @@ namespace Game.Classes
 
 			for (int i = 0; i < profiles.Length; i++)
 			{
-				BinarySerializer.Serialize(UserProfileManager.GetSaveDirectory() + Path.Combine(UserProfileManager.GetHash(profiles[i].name), "profile.dat"), profiles[i]);	
+				BinarySerializer.Serialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(profiles[i].name), "profile.dat"), profiles[i]);	
 			}
 
 			BinarySerializer.Serialize(UserProfileManager.GetSaveDirectory() + "settings.dat", UserProfileManager.storage);
@@ -206,7 +206,7 @@ namespace Game.Classes
 				profiles = new UserProfile[tmp.Length];
 				for (int i = 0; i < tmp.Length; i++)
 				{
-					profiles[i] = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + Path.Combine(UserProfileManager.GetHash(tmp[i]), "profile.dat")) as UserProfile;
+					profiles[i] = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(tmp[i]), "profile.dat")) as UserProfile;
 				}
 			}
 		}

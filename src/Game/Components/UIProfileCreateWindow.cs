@@ -83,7 +83,7 @@ namespace Game.Components
             }
             else
             {
-                UIMessageWindow.instance.ShowDialog(TR._("ui.message.wrongprofilename"), null);
+                UIMessageWindow.instance.ShowDialog(TR._("ui.message.wrongprofilename"));
             }
         }
     }

@@ -124,7 +124,7 @@ namespace Game.Components
             // separate from the slot-count cap in RefreshState.
             if (UserProfileManager.GetInstance().profiles.Length > 3)
             {
-                UIMessageWindow.instance.ShowDialog(TR._("ui.message.maxprofilecount"), null);
+                UIMessageWindow.instance.ShowDialog(TR._("ui.message.maxprofilecount"));
             }
             else
                 UIProfileCreateWindow.instance.Show();

@@ -1,4 +1,3 @@
-using Assets.Scripts.Core.Services;
 using Game.Services;
 using System.Linq;
 using UnityEngine;

@@ -10,6 +10,7 @@ namespace Game.Services
     using UniRx;
     using UnityEngine;
     using Game.Classes;
+    using Game.Utils;
 
     /// <summary>
     /// Runs level flow: the briefing and then the start panel when a game scene loads, and the win
@@ -63,6 +64,7 @@ namespace Game.Services
 
             OnEvent<LevelGameLose>().Subscribe(e =>
             {
+                uiLosePanel.Show();
             });
 
             OnEvent<LevelGameWin>().Subscribe(e =>

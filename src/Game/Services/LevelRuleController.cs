@@ -103,13 +103,13 @@ namespace Game.Services
                 else
                 if (obj is int && m_ComparsionTypes[i] == "gte")
                 {
-                    if ((int)obj <= (int)m_Values[i])
+                    if ((int)obj < (int)m_Values[i])
                         success = false;
                 }
                 else
                 if (obj is int && m_ComparsionTypes[i] == "lte")
                 {
-                    if ((int)obj >= (int)m_Values[i])
+                    if ((int)obj > (int)m_Values[i])
                         success = false;
                 }
                 else

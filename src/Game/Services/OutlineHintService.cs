@@ -40,12 +40,12 @@ namespace Game.Services
             poolService.Register(original);
             OnEvent<ShowOutlineHintCmd>().Subscribe(x =>
             {
-                
+                Show(x.target);
             });
 
             OnEvent<HideOutlineHintCmd>().Subscribe(x =>
             {
-                
+                Hide(x.target);
             });
 
             // Any scene unload, not only game scenes, empties the list; entities are not released
@@ -81,7 +81,7 @@ namespace Game.Services
         /// </summary>
         private void Show(IOutlineHintable target)
         {
-            if (target.GetHintType() == global::Game.Classes.eHintType.NONE)
+            if (target.GetHintType() == global::Game.Services.eHintType.NONE)
             {
                 return;
             }

@@ -18,3 +18,78 @@ namespace Game.Services
 		public WorkerEntity worker;
 	}
 }
+
+namespace Game.Services
+{
+	using System.Collections.Generic;
+	using System.Linq;
+	using Game.Classes;
+	using uFrame.Kernel;
+	using UniRx;
+
+	/// <summary>
+	/// Registry of the level's workers, filled by RegisterWorkerCmd / UnRegisterWorkerCmd and
+	/// emptied when a game scene unloads. Queries keep registration order.
+	/// </summary>
+	public class WorkerManager : SystemServiceMonoBehavior
+	{
+		private List<WorkerEntity> workers = new List<WorkerEntity>();
+
+		public override void Setup()
+		{
+			base.Setup();
+
+			this.OnEvent<RegisterWorkerCmd>().Subscribe(x =>
+			{
+				if (!workers.Contains(x.worker))
+				{
+					workers.Add(x.worker);
+				}
+			});
+
+			this.OnEvent<UnRegisterWorkerCmd>().Subscribe(x => workers.Remove(x.worker));
+
+			this.OnEvent<SceneLoaderEvent>().Where(x => x.SceneRoot is GameScene && x.State == SceneState.Unloaded).Subscribe(x => workers.Clear());
+		}
+
+		private IEnumerable<WorkerEntity> GetWorkers(WorkerEntity.eWorkerType t)
+		{
+			return workers.Where(x => x != null && x.workerType == t);
+		}
+
+		public WorkerEntity GetFreeWorker(WorkerEntity.eWorkerType t)
+		{
+			return GetWorkers(t).FirstOrDefault(x => x.IsFree());
+		}
+
+		public bool IsHaveFreeWorker(WorkerEntity.eWorkerType t)
+		{
+			return GetFreeWorker(t) != null;
+		}
+
+		public WorkerEntity GetWorker(WorkerEntity.eWorkerType t)
+		{
+			return GetWorkers(t).FirstOrDefault();
+		}
+
+		public bool IsHaveWorker(WorkerEntity.eWorkerType t)
+		{
+			return GetWorker(t) != null;
+		}
+
+		public bool IsHaveWorkers(WorkerEntity.eWorkerType t, int count)
+		{
+			return GetWorkers(t).Count() >= count;
+		}
+
+		public WorkerEntity[] GetWorkersForTask(Task task)
+		{
+			return workers.Where(x => x != null && x.GetCurrentTask() == task).ToArray();
+		}
+
+		public WorkerEntity[] GetWorkersForTaskTarget(ITaskTarget target)
+		{
+			return workers.Where(x => x != null && x.GetCurrentTask() != null && x.GetCurrentTask().target == target).ToArray();
+		}
+	}
+}

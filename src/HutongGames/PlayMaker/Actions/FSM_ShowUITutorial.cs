@@ -1,5 +1,6 @@
 using HutongGames.PlayMaker;
 using System;
+using UnityEngine;
 
 namespace HutongGames.PlayMaker.Actions
 {

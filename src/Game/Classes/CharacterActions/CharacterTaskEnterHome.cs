@@ -1,0 +1,11 @@
+namespace Game.Classes.CharacterActions
+{
+	public class CharacterTaskEnterHome : CharacterTask
+	{
+		protected override bool Tick()
+		{
+			(character as WorkerEntity).EnterHome();
+			return true;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Game.Classes
+{
+	public enum eGameMode
+	{
+		RELAX = 0,
+		CHALLENGE,
+		SUPERHARD
+	}
+}

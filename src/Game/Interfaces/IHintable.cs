@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Game.Interfaces
+{
+	public interface IHintable
+	{
+		Vector3 GetProgressBarPosition();
+	}
+}

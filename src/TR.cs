@@ -1,0 +1,7 @@
+public static class TR
+{
+    public static string _(string key)
+    {
+        return TranslationsDataBase.Translate(key);
+    }
+}

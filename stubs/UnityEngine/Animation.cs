@@ -1,0 +1,220 @@
+// Stand-in for UnityEngine (Unity engine): Animator (parameters only, no state graph) and ParticleSystem.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        private readonly string stateName;
+        private readonly float time;
+
+        internal AnimatorStateInfo(string stateName, float time)
+        {
+            this.stateName = stateName;
+            this.time = time;
+        }
+
+        /// <summary>Seconds in the state times the animator speed: the stand-in's states last one second.</summary>
+        public float normalizedTime { get { return time; } }
+
+        public bool IsName(string name)
+        {
+            return stateName != null && stateName == name;
+        }
+
+        /// <summary>No state carries tags.</summary>
+        public bool IsTag(string tag)
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Keeps the parameters, layer weights and requested state names that are set and reads them back.
+    /// It has no controller: HasState is false.
+    /// </summary>
+    public sealed class Animator : Behaviour
+    {
+        private Dictionary<string, object> parameters = new Dictionary<string, object>();
+        private Dictionary<int, float> weights = new Dictionary<int, float>();
+        private Dictionary<int, string> stateNames = new Dictionary<int, string>();
+        private Dictionary<int, float> stateTimes = new Dictionary<int, float>();
+        private int m_LayerCount = 1;
+
+        public float speed = 1f;
+
+        // HOST-FACING setter: the number of layers a controller would have (default 1).
+        public int layerCount
+        {
+            get { return m_LayerCount; }
+            set { m_LayerCount = Mathf.Max(1, value); }
+        }
+
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                uint hash = 2166136261;
+                foreach (char c in name)
+                {
+                    hash = (hash ^ c) * 16777619;
+                }
+                return (int)hash;
+            }
+        }
+
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public void SetTrigger(string name) { parameters[name] = true; }
+        public void ResetTrigger(string name) { parameters[name] = false; }
+
+        public float GetFloat(string name) { return Get(name, 0f); }
+        public bool GetBool(string name) { return Get(name, false); }
+        public int GetInteger(string name) { return Get(name, 0); }
+
+        private T Get<T>(string name, T fallback)
+        {
+            object value;
+            return parameters.TryGetValue(name, out value) && value is T ? (T)value : fallback;
+        }
+
+        /// <summary>Layer 0 weighs 1 and the others 0 until set; indexes outside layerCount are ignored.</summary>
+        public float GetLayerWeight(int layerIndex)
+        {
+            float weight;
+            if (weights.TryGetValue(layerIndex, out weight))
+            {
+                return weight;
+            }
+            return layerIndex == 0 ? 1f : 0f;
+        }
+
+        public void SetLayerWeight(int layerIndex, float weight)
+        {
+            if (layerIndex >= 0 && layerIndex < m_LayerCount)
+            {
+                weights[layerIndex] = weight;
+            }
+        }
+
+        public bool HasState(int layerIndex, int stateID)
+        {
+            return false;
+        }
+
+        public void CrossFade(string stateName, float transitionDuration, int layer)
+        {
+            Play(stateName, layer);
+        }
+
+        public void CrossFade(string stateName, float transitionDuration)
+        {
+            Play(stateName, -1);
+        }
+
+        public void Play(string stateName)
+        {
+            Play(stateName, -1);
+        }
+
+        /// <summary>Records the state name for the layer (-1 = layer 0) and restarts its time.</summary>
+        public void Play(string stateName, int layer)
+        {
+            int index = layer < 0 ? 0 : layer;
+            stateNames[index] = stateName;
+            stateTimes[index] = 0f;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            string stateName;
+            float time;
+            stateNames.TryGetValue(layerIndex, out stateName);
+            stateTimes.TryGetValue(layerIndex, out time);
+            return new AnimatorStateInfo(stateName, time);
+        }
+
+        private void Update()
+        {
+            List<int> layers = new List<int>(stateTimes.Keys);
+            foreach (int layer in layers)
+            {
+                stateTimes[layer] += Time.deltaTime * speed;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Keeps whether it plays and emits; no particles are simulated: particleCount is 1 while playing
+    /// with emission on, else 0. It does not play on its own (no play-on-awake); callers call Play.
+    /// </summary>
+    public sealed class ParticleSystem : Component
+    {
+        private bool m_Playing;
+        private bool m_Emitting = true;
+
+        public struct EmissionModule
+        {
+            private readonly ParticleSystem system;
+
+            internal EmissionModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            /// <summary>Reads and writes the system itself, so a copy of the module still controls it.</summary>
+            public bool enabled
+            {
+                get { return system.m_Emitting; }
+                set { system.m_Emitting = value; }
+            }
+        }
+
+        public EmissionModule emission
+        {
+            get { return new EmissionModule(this); }
+        }
+
+        public bool isPlaying
+        {
+            get { return m_Playing; }
+        }
+
+        public int particleCount
+        {
+            get { return m_Playing && m_Emitting ? 1 : 0; }
+        }
+
+        public void Play()
+        {
+            Play(true);
+        }
+
+        public void Play(bool withChildren)
+        {
+            foreach (ParticleSystem system in Systems(withChildren))
+            {
+                system.m_Playing = true;
+            }
+        }
+
+        public void Stop()
+        {
+            Stop(true);
+        }
+
+        public void Stop(bool withChildren)
+        {
+            foreach (ParticleSystem system in Systems(withChildren))
+            {
+                system.m_Playing = false;
+            }
+        }
+
+        private ParticleSystem[] Systems(bool withChildren)
+        {
+            return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+        }
+    }
+}
