@@ -11,6 +11,7 @@ using Game.Services;
 public class FSM_PlayFXByTime : FsmStateAction
 {
     private Entity entity;
+    private float timeLeft;
 
     public FsmGameObject go = new FsmGameObject();
     public FsmFloat time = new FsmFloat();
@@ -29,10 +30,9 @@ public class FSM_PlayFXByTime : FsmStateAction
     {
         if (entity == null) return;
 
-        // The countdown writes into the FsmFloat itself. A shared variable ends below zero, so
-        // re-entering fires on the first frame.
-        time.Value -= Time.deltaTime;
-        if (time.Value < 0)
+        // The countdown starts from time on each entry and leaves the FsmFloat as it was.
+        timeLeft -= Time.deltaTime;
+        if (timeLeft < 0)
         {
             Vector3 p;
 
@@ -54,6 +54,7 @@ public class FSM_PlayFXByTime : FsmStateAction
 
     public override void OnEnter()
     {
+        timeLeft = time.Value;
         if (go.Value != null)
         {
             entity = go.Value.GetComponent<Entity>();

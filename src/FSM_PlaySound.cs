@@ -9,6 +9,7 @@ using UnityEngine;
 public class FSM_PlaySound : FsmStateAction
 {
     private Game.Entity entity;
+    private float timeLeft;
 
     public FsmGameObject go = new FsmGameObject();
     public FsmFloat time = new FsmFloat();
@@ -27,18 +28,17 @@ public class FSM_PlaySound : FsmStateAction
     {
         if (entity == null) return;
 
-        // The countdown writes into the FsmFloat, so a shared variable stays below zero after
-        // firing.
-        time.Value -= Time.deltaTime;
-        if (time.Value < 0)
+        // The countdown starts from time on each entry and leaves the FsmFloat as it was.
+        timeLeft -= Time.deltaTime;
+        if (timeLeft < 0)
         {
             Vector3 p;
 
             if (soundPosition.Value.sqrMagnitude > 0) p = soundPosition.Value;
             else p = entity.transform.position;
 
-            // The position depends on go, not on the computed p.
-            Game.Services.SoundManager.GetInstance().PlaySound(go.Value == null ? soundPosition.Value : go.Value.transform.position,
+            // Played at p: soundPosition when set, else go's position.
+            Game.Services.SoundManager.GetInstance().PlaySound(p,
                 soundName.Value, false, -1f);
 
             Finish();
@@ -47,6 +47,7 @@ public class FSM_PlaySound : FsmStateAction
 
     public override void OnEnter()
     {
+        timeLeft = time.Value;
         if (go.Value != null)
         {
             entity = go.Value.GetComponent<Game.Entity>();

@@ -13,6 +13,8 @@ public class Fsm_ChangeStateByTime : FsmStateAction
     public FsmFloat time = new FsmFloat();
     public FsmInt idx = new FsmInt();
 
+    private float timeLeft;
+
     public override void Reset()
     {
         base.Reset();
@@ -21,13 +23,18 @@ public class Fsm_ChangeStateByTime : FsmStateAction
         idx.Value = 0;
     }
 
+    public override void OnEnter()
+    {
+        timeLeft = time.Value;
+    }
+
     public override void OnUpdate()
     {
         if (go.Value == null) return;
 
-        // Counts down in scaled time and writes into the FsmFloat.
-        time.Value -= Time.deltaTime;
-        if (time.Value < 0)
+        // Counts down in scaled time from time on each entry; the FsmFloat is left as it was.
+        timeLeft -= Time.deltaTime;
+        if (timeLeft < 0)
         {
             // DontRequireReceiver means no error when nothing on go handles the message.
             go.Value.SendMessage("SendMessageSetState", idx.Value, SendMessageOptions.DontRequireReceiver);

@@ -193,7 +193,7 @@ public class PathData : MonoBehaviour
         // point itself is then dropped.
         path.Reverse();
         // Throws when the list is empty; a one-point route becomes an empty path.
-        path.RemoveAt(path.Count - 1);
+        path.RemoveAt(0);
 
         Game.Classes.Path.Path result;
         result = new Game.Classes.Path.Path()

@@ -166,12 +166,12 @@ public class TutorialService :uFrame.Kernel.SystemServiceMonoBehavior
         CanvasGroup canvasGroup = image1.GetComponent<CanvasGroup>();
         image1.enabled = true;
         float timeout = 0;
-        // Alpha climbs from 0 at twice the frame time, so a fade takes about half a second; e.g.
-        // at 60 fps each step adds about 0.033. It always starts from 0, even if already partly
-        // visible.
+        // Alpha climbs from 0 at twice the unscaled frame time (the lock has stopped the game
+        // clock), so a fade takes about half a second. It always starts from 0, even if already
+        // partly visible.
         while (canvasGroup.alpha < 1)
         {
-            timeout = Mathf.Clamp01(timeout + Time.deltaTime * 2);
+            timeout = Mathf.Clamp01(timeout + Time.unscaledDeltaTime * 2);
             canvasGroup.alpha = timeout;
             yield return new WaitForEndOfFrame();
         }

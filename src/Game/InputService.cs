@@ -4,6 +4,7 @@ namespace Game
     using Game.Services;
     using System.Collections.Generic;
     using uFrame.Kernel;
+    using UniRx;
     using UnityEngine;
 
     public class InputService : SystemServiceMonoBehavior
@@ -25,6 +26,8 @@ namespace Game
         {
             base.Setup();
             this.frameStack.Clear();
+            // The kernel outlives the scenes: frames a scene left pushed (pre-win, ui-win-panel) go with it.
+            OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Unloaded).Subscribe(x => this.frameStack.Clear());
         }
 
         public string GetCurrentFrame()
@@ -44,7 +47,8 @@ namespace Game
 
         public void Pop()
         {
-            this.frameStack.Pop();
+            if (this.frameStack.Count > 0)
+                this.frameStack.Pop();
         }
         public bool GetInputDown(string frame = null, eInputType inputType = eInputType.NORMAL)
         {

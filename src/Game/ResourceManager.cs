@@ -80,7 +80,8 @@ namespace Game
 		}
 
 		/// <summary>
-		/// What is missing of each type, e.g. 5 wood needed with 2 in stock gives 3 wood.
+		/// The need of each type the stock cannot cover, e.g. 5 wood needed with 2 in stock gives
+		/// 5 wood (the refusal hint shows it red against the stock).
 		/// </summary>
 		public Resource[] GetNotEnoughResources(Resource[] resources)
 		{
@@ -89,8 +90,8 @@ namespace Game
 				return new Resource[0];
 			}
 			return resources.GroupBy(r => r.Type)
-				.Select(g => new Resource(g.Key, g.Sum(r => r.Count) - GetCount(g.Key)))
-				.Where(r => r.Count > 0)
+				.Select(g => new Resource(g.Key, g.Sum(r => r.Count)))
+				.Where(r => r.Count > GetCount(r.Type))
 				.ToArray();
 		}
 	}

@@ -30,8 +30,9 @@ namespace Game
 		public ITaskTarget target;
 		public int slotIndex;
 		/// <summary>
-		/// Every slot holds the same array, taken from GetRequire when the job is pushed; on cancel
-		/// each pending or preparing slot publishes it back.
+		/// Slot 0 holds what the job took (GetRequire when the job is pushed), the other slots
+		/// nothing; on cancel each pending or preparing slot publishes its own back, so the job's
+		/// resources come back once.
 		/// </summary>
 		public Resource[] lockedResources;
 
@@ -344,8 +345,8 @@ namespace Game
 			{
 				Publish(new AchievementCounterEvent(){ev = "TASK_CREATED", count = 1});
 
-				// Resources are taken once per job, but each of the GetWorkerCount tasks below
-				// stores the full requirement as its locked resources.
+				// Resources are taken once per job, and only slot 0 of the GetWorkerCount tasks below
+				// keeps them as its locked resources.
 				PopResourcesCmd popResourcesCmd = new PopResourcesCmd();
 				popResourcesCmd.resources = taskTarget.GetRequire();
 				Publish(popResourcesCmd);
@@ -354,12 +355,12 @@ namespace Game
 				{
 					Game.Services.SoundManager.GetInstance().PlaySound("assign", false);
 
-					taskList.Add(new Task(taskTarget, i, taskTarget.GetRequire()));
+					taskList.Add(new Task(taskTarget, i, i == 0 ? taskTarget.GetRequire() : null));
 				}
 
-				// Fires only when the list reaches exactly 5 after this push; jumping from 4 to 6
-				// with a two-worker job does not count.
-				if(taskList.Count == 5)
+				// Fires when this push takes the list to 5 or past it, also from 4 to 6 with a
+				// two-worker job.
+				if(taskList.Count >= 5 && taskList.Count - taskTarget.GetWorkerCount() < 5)
 				{
 					Publish(new AchievementCounterEvent(){ev = "TASK_PARALLEL_5", count = 1});
 				}

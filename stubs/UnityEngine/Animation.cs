@@ -148,11 +148,42 @@ namespace UnityEngine
     /// <summary>
     /// Keeps whether it plays and emits; no particles are simulated: particleCount is 1 while playing
     /// with emission on, else 0. It does not play on its own (no play-on-awake); callers call Play.
+    /// A system that does not loop stops playing `duration` seconds (game time) after Play.
     /// </summary>
     public sealed class ParticleSystem : Component
     {
         private bool m_Playing;
         private bool m_Emitting = true;
+        private bool m_Loop = true;
+        private float m_Duration = 5f;
+        private float m_Started;
+
+        public struct MainModule
+        {
+            private readonly ParticleSystem system;
+
+            internal MainModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            public float duration
+            {
+                get { return system.m_Duration; }
+                set { system.m_Duration = value; }
+            }
+
+            public bool loop
+            {
+                get { return system.m_Loop; }
+                set { system.m_Loop = value; }
+            }
+        }
+
+        public MainModule main
+        {
+            get { return new MainModule(this); }
+        }
 
         public struct EmissionModule
         {
@@ -178,12 +209,12 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return m_Playing; }
+            get { return m_Playing && (m_Loop || Time.time - m_Started < m_Duration); }
         }
 
         public int particleCount
         {
-            get { return m_Playing && m_Emitting ? 1 : 0; }
+            get { return isPlaying && m_Emitting ? 1 : 0; }
         }
 
         public void Play()
@@ -196,6 +227,7 @@ namespace UnityEngine
             foreach (ParticleSystem system in Systems(withChildren))
             {
                 system.m_Playing = true;
+                system.m_Started = Time.time;
             }
         }
 

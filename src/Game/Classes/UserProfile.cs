@@ -66,9 +66,11 @@ namespace Game.Classes
 			return GetStorageInt(CounterPrefix + ev);
 		}
 
+		/// <summary>Saved at once, so counts and unlocks survive quitting mid-level.</summary>
 		public void IncreaseCounter(string ev, int count)
 		{
 			storage[CounterPrefix + ev] = GetCounter(ev) + count;
+			UserProfileManager.GetInstance().Save();
 		}
 	}
 }

@@ -47,6 +47,8 @@ namespace Game.Components
         public void ShowWithCallback(System.Action callback, string header, string description, string[] goals)
         {
             closeCallback = callback;
+            // KernelLoaded hid the panel, and Text lookups find nothing on an inactive object.
+            gameObject.SetActive(true);
             transform.FindChild("header_image/header_container/header_text").GetComponentInChildren<Text>().text = header;
             transform.FindChild("main_container/container/discription").GetComponentInChildren<Text>().text = description;
             var goalTransform = transform.FindChild("main_container/container/goals");

@@ -196,12 +196,11 @@ namespace Game.Components
             var newAvaibleLevel = profile.GetStorageInt(profile.MODE_PREFIX("latest_level"));
             Debug.Log("Autoselect level: " + newAvaibleLevel);
             var newElementPosition = Vector3.zero;
-            // Indexes by level number, so the stored latest_level must be a valid index; at the
-            // last level the next line reads past the end of the array.
+            // Indexes by level number, so the stored latest_level must be a valid index.
             this.Select(buttons[newAvaibleLevel]);
-            // When the next level is still locked, the road is started one level earlier so it
-            // ends on the latest level.
-            if (!buttons[newAvaibleLevel+1].isAvalible)
+            // When the next level is still locked, or the latest is the last button, the road is
+            // started one level earlier so it ends on the latest level.
+            if (newAvaibleLevel + 1 >= buttons.Length || !buttons[newAvaibleLevel+1].isAvalible)
                 newAvaibleLevel--;
             if (newAvaibleLevel < buttons.Length - 1)
             {

@@ -78,7 +78,8 @@ namespace Game.Components
                 UIProfileSelectWindow.instance.RefreshState();
                 UIProfileDisplay.instance.Refresh();
                 this.Hide();
-                UIProfileSelectWindow.instance.Hide();
+                if (UIProfileSelectWindow.instance.gameObject.activeSelf)
+                    UIProfileSelectWindow.instance.Hide();
                 UIModeSelectWindow.instance.Show();
             }
             else

@@ -27,7 +27,7 @@ namespace Game.Components
         
         public void Refresh()
         {
-            UserProfile profile = UserProfileManager.GetInstance().GetCurrentProfile();
+            UserProfile profile = UserProfileManager.GetInstance().GetCurrentProfile(false);
 
             text.text = (profile == null)? string.Empty: profile.name;
 

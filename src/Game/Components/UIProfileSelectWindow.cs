@@ -55,7 +55,7 @@ namespace Game.Components
                 if (i < pm.profiles.Length)
                 {
                     slots[i].gameObject.SetActive(true);
-                    slots[i].GetComponentInChildren<Text>().text = pm.profiles[i].name;
+                    slots[i].GetComponentInChildren<Text>(true).text = pm.profiles[i].name;
                 }
                 else
                 {
@@ -75,9 +75,9 @@ namespace Game.Components
             {
                 if (slots[i].gameObject.activeSelf)
                 {
-                    slots[i].GetComponentInChildren<UnityEngine.UI.Outline>().enabled = (selectedIndex == i); ;
+                    slots[i].GetComponentInChildren<UnityEngine.UI.Outline>(true).enabled = (selectedIndex == i); ;
                     // Selected text uses the same amber color at full alpha. Others use 0.4 alpha.
-                    slots[i].GetComponentInChildren<Text>().color = (selectedIndex != i) ? new Color(1f,194f/255f, 0,0.4f) : new Color(1f, 194f/255f, 0, 1f);
+                    slots[i].GetComponentInChildren<Text>(true).color = (selectedIndex != i) ? new Color(1f,194f/255f, 0,0.4f) : new Color(1f, 194f/255f, 0, 1f);
                 }
             }
         }

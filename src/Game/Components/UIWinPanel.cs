@@ -156,6 +156,12 @@ namespace Game.Components
         {
             int tSpeed = 10;
 
+            // Stars and counts left from an earlier win in this run (Restart) are cleared first; a
+            // count whose target is 0 then reads 0.
+            for (int i = 0; i < stars.Length; i++)
+                stars[i].gameObject.SetActive(false);
+            this.bestTimeText.text = this.bestResourcesText.text = this.allPointsText.text = "0";
+
             for (int i = 0; i < starCount; i++)
             {
                 stars[i].gameObject.SetActive(true);

@@ -53,7 +53,7 @@ namespace Game.Services
         public override void Setup()
         {
             base.Setup();
-            currentProfile = UserProfileManager.GetInstance().GetCurrentProfile(true);
+            currentProfile = UserProfileManager.GetInstance().GetCurrentProfile(false);
             IniDataAcessor t = ConfigDatabase.instance.GetTable("achievements");
 
             foreach (var name in t.GetSectionNames())
@@ -64,7 +64,7 @@ namespace Game.Services
                     ev = t.GetString(name, "event", string.Empty),
                     maxCount = t.GetInt(name, "count", 0),
                     icon = t.GetString(name, "icon", string.Empty),
-                    currentCount = currentProfile.GetCounter(t.GetString(name, "event", string.Empty))
+                    currentCount = currentProfile == null ? 0 : currentProfile.GetCounter(t.GetString(name, "event", string.Empty))
                 };
 
                 if (!achievements.ContainsKey(achievement.ev))
@@ -77,6 +77,11 @@ namespace Game.Services
                 // Events with no configured achievement are not stored in the profile either.
                 if (achievements.ContainsKey(x.ev))
                 {
+                    // Before any profile exists (first start) nothing is counted.
+                    if (currentProfile == null)
+                        currentProfile = UserProfileManager.GetInstance().GetCurrentProfile(false);
+                    if (currentProfile == null)
+                        return;
                     // The persisted counter is raised once per event, before each achievement's
                     // in-memory count.
                     currentProfile.IncreaseCounter(x.ev, x.count);

@@ -40,9 +40,13 @@ namespace Game.Services
                 OptionsManager.LoadOptions();
             }
 
-            // Read once here; GetGameMode returns this cached value, so a later profile change is
-            // not seen.
-            gameMode = Game.Classes.UserProfileManager.GetInstance().GetCurrentProfile(true).GetGameMode();
+            // Read here and again for each game scene (below), so a mode chosen after Setup is seen.
+            if (Game.Classes.UserProfileManager.GetInstance().GetCurrentProfile(false) != null)
+                gameMode = Game.Classes.UserProfileManager.GetInstance().GetCurrentProfile(true).GetGameMode();
+
+            OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Instantiated && x.SceneRoot is GameScene).Subscribe(x => gameMode = (x.SceneRoot as GameScene).Settings.gameMode);
+            // The win panel belongs to the level it was won in.
+            OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Unloaded && x.SceneRoot is GameScene).Subscribe(x => uiWinPanel.gameObject.SetActive(false));
 
             OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Loaded && x.SceneRoot is GameScene).Subscribe(x =>
             {
@@ -132,7 +136,8 @@ namespace Game.Services
             }
 
             // With a frame pushed, GetInputDown without a frame returns false and LevelTimeService
-            // stops both clocks. This frame is not popped here.
+            // stops both clocks. This frame is not popped here; InputService drops it when the scene
+            // unloads.
             inputService.Push("pre-win");
             yield return new WaitForSeconds(1);
 

@@ -178,13 +178,16 @@ namespace Game.Services
             AlignMedal(goldMedal.GetComponent<RectTransform>(), anchoredPosition, sizeDelta, 1f - timeoutGold / timeoutMax);
             AlignMedal(silverMedal.GetComponent<RectTransform>(), anchoredPosition, sizeDelta, 1f - timeoutSilver / timeoutMax);
 
-            // The full time starts above both thresholds, so both icons start lit.
+            // The full time starts above every threshold, so all icons start lit (bronze too, after
+            // a level that ran out of time).
             silverMedal.GetChild(1).GetComponent<Image>().enabled = true;
             goldMedal.GetChild(1).GetComponent<Image>().enabled = true;
+            bronzeMedal.GetChild(1).GetComponent<Image>().enabled = true;
             progress.fillAmount = 1f;
 
-            // An untimed level or relax mode hides the panel; GetStarsCount gives 3 stars in both
-            // cases.
+            // An untimed level or relax mode hides the panel, any other level shows it again;
+            // GetStarsCount gives 3 stars in both hidden cases.
+            panelTransform.gameObject.SetActive(true);
             if (timeoutMax == 0f || levelRuleController.GetGameMode() == eGameMode.RELAX )
             {
                 panelTransform.gameObject.SetActive(false);
@@ -241,9 +244,10 @@ namespace Game.Services
         }
 
         /// <summary>
-        /// Total = sum of resources × resource multiplier + elapsed seconds × time multiplier.
-        /// Resources 3 and 4 with multiplier 5, plus 62 s × 5, give 35 + 310 = 345. The clamp stops
-        /// negative elapsed time (after PushTime raises current above max) from subtracting.
+        /// Total = sum of resources × resource multiplier + remaining seconds × time multiplier, the
+        /// sum the win panel counts up. Resources 3 and 4 with multiplier 5, plus 37.6 s left × 5,
+        /// give 35 + 185 = 220. The clamp stops an overrun countdown (relax mode, after a loss)
+        /// from subtracting.
         /// </summary>
         public int GetAllPoints()
         {
@@ -257,7 +261,7 @@ namespace Game.Services
                 resourcesPoints += item.Value * resourceMultiplier;
             }
 
-            resourcesPoints += Mathf.Clamp((int)GetLevelTime(), 0, int.MaxValue) * timeMultiplier;
+            resourcesPoints += (int)Mathf.Clamp(timeoutCurrent, 0f, int.MaxValue) * timeMultiplier;
 
             return resourcesPoints;
         }
@@ -276,7 +280,7 @@ namespace Game.Services
         }
 
         /// <summary>
-        /// This counts remaining seconds, while GetAllPoints counts elapsed seconds.
+        /// Remaining seconds × time multiplier, counted the same way in GetAllPoints.
         /// </summary>
         public int GetTimePoints()
         {

@@ -48,10 +48,11 @@ namespace Game.Services
                 Hide(x.target);
             });
 
-            // Any scene unload, not only game scenes, empties the list; entities are not released
-            // to the pool here.
+            // Any scene unload, not only game scenes, releases the entities to the pool and empties
+            // the list.
             OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Unloaded).Subscribe(x =>
             {
+                entities.ForEach(poolService.Release);
                 entities.Clear();
             });
 

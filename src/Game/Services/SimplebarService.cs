@@ -42,9 +42,8 @@ namespace Game.Services
             OnEvent<HideSimplebarCmd>().Subscribe(x => Hide(x.target));
             OnEvent<ProgressSimplebarCmd>().Subscribe(x => UpdateProgress(x.target, x.progress));
 
-            // After a scene unloads, the list is only cleared; entries are not released back to
-            // the pool here.
-            OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Unloaded).Subscribe(x => entities.Clear());
+            // After a scene unloads, the bars are released back to the pool and the list cleared.
+            OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Unloaded).Subscribe(x => { entities.ForEach(poolService.Release); entities.Clear(); });
 
             // The template is kept inactive so it never shows as a bar itself.
             original.gameObject.SetActive(false);

@@ -117,6 +117,8 @@ namespace Game.Services
         /// </summary>
         private void InitLevelBaffs()
         {
+            // The level's spells replace those of the level before.
+            currentSpells.Clear();
             string levelConfigBaffs = settingsService.levelConfig.GetString("baffs", string.Empty);
             string[] baffs = levelConfigBaffs.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
 
@@ -133,10 +135,11 @@ namespace Game.Services
             {
                 if (itemIndex < 3)
                 {
-                    // "none" disables the slot but adds no spell, so later spells move down in
-                    // currentSpells while keeping their UI slot index.
+                    // "none" disables the slot and holds a spell that is never ready, so each spell
+                    // keeps the index of its UI slot in currentSpells.
                     if (baffs[itemIndex].Equals("none"))
                     {
+                        currentSpells.Add(new sSpellData() { points = float.MaxValue });
                         Publish(new UISpellSloDisableEvent {index = itemIndex, isActive = false});
                         continue;
                     }
@@ -154,13 +157,8 @@ namespace Game.Services
                     });
                     
                     Publish(new UISpellSloDisableEvent { index = itemIndex, isActive = true });
+                    Publish(new UISpellSlotPositionChange() { index = itemIndex, points = currentSpells[itemIndex].points, type = currentSpells[itemIndex].spellType });
                 }
-            }
-            
-            // Spells are appended each time a game scene loads and are not cleared here.
-            for (int i = 0; i < currentSpells.Count; i++)
-            {
-                Publish(new UISpellSlotPositionChange() { index = i, points = currentSpells[i].points, type = currentSpells[i].spellType });
             }
             
             bool hidespellbar = settingsService.levelConfig.GetBool("hidespellbar", false);

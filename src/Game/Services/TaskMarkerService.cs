@@ -52,7 +52,8 @@ namespace Game.Services
 
 			this.OnEvent<SceneLoaderEvent>().Where(x => { return x.State == uFrame.Kernel.SceneState.Unloaded; }).Subscribe(x =>
 			{
-				// Pooled markers are not released here, only forgotten when the scene unloads.
+				// Markers still shown go back to the pool when the scene unloads.
+				this.taskMarkers.ForEach(poolService.Release);
 				this.taskMarkers.Clear();
 			});
 		}

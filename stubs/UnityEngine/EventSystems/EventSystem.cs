@@ -83,6 +83,11 @@ namespace UnityEngine.EventSystems
 
         private void Update()
         {
+            // Only the current event system handles the pointer, as in Unity.
+            if (current != this)
+            {
+                return;
+            }
             Vector2 position = Input.mousePosition;
             GameObject hit = Raycast(position);
             PointerEventData data = NewData(position, hit, PointerEventData.InputButton.Left);

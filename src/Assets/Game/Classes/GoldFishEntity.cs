@@ -130,8 +130,9 @@ namespace Assets.Game.Classes
 		public override void Update()
 		{
 			// Timing and input only run while no input frame is open, so the fish's timers pause
-			// under menus and windows.
-			if (uFrameKernel.Container.Resolve<InputService>(null, false, new object[0]).GetCurrentFrame() == null) 
+			// under menus and windows. Before the kernel has registered the input service there is
+			// no frame either.
+			if (uFrameKernel.Container.Resolve<InputService>(null, false, new object[0])?.GetCurrentFrame() == null) 
 			{
 				base.Update();
 				if (!uFrameKernel.IsKernelLoaded)

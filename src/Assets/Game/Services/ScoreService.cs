@@ -80,10 +80,10 @@ namespace Assets.Game.Services
 
         private void SaveBestResult()
         {
-            // Each best value is the maximum of its own field, so stars, time and points may come
-            // from different results; the largest time counts as the best time.
+            // Each best value is taken from its own field, so stars, time and points may come
+            // from different results; the most stars and points, the shortest time.
             bestStarsResult = scores.OrderByDescending(x => x.starsCount).ToArray()[0].starsCount;
-            bestTimeResult = scores.OrderByDescending(x => x.time).ToArray()[0].time;
+            bestTimeResult = scores.OrderBy(x => x.time).ToArray()[0].time;
             bestPointsResult = scores.OrderByDescending(x => x.pointsCount).ToArray()[0].pointsCount;
             UserProfile profile = UserProfileManager.GetInstance().GetCurrentProfile();
             if (profile != null)

@@ -58,22 +58,21 @@ namespace Assets.Game.Services
 
 		public void Awake()
 		{
-            // Settings are reloaded on each game scene load, but the timers are only reset in
-            // Setup.
+            // Settings are reloaded and the storm timers reset on each game scene load.
             OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Loaded && x.SceneRoot is GameScene).Subscribe(x => InitConfigValues());
 		}
 
         public override void Setup()
         {
             base.Setup();
-            isFirstStartHasBeen = false;
-            snowStormRunning = false;
-            timeout = 0.0f;
-            currentTimeRestart = 0.0f;
         }
 
 		private void InitConfigValues()
 		{
+            isFirstStartHasBeen = false;
+            snowStormRunning = false;
+            timeout = 0.0f;
+            currentTimeRestart = 0.0f;
             enabled = settingsService.levelConfig.GetBool("storm_service_enabled", false);
             tapCount = settingsService.levelConfig.GetInt("storm_service_tapcount", 0);
             firstStartTime = settingsService.levelConfig.GetFloat("storm_service_firststarttime", 0.0f);

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Game.Classes.Path
 {
 	/// <summary>
-	/// A route found in PathData: the path points from the start point on, without the target's
-	/// own point, and the positions to walk. Empty when no route was found.
+	/// A route found in PathData: the path points after the start point, up to the target's own
+	/// point, and the positions to walk. Empty when no route was found.
 	/// </summary>
 	public class Path
 	{
@@ -28,11 +28,11 @@ namespace Game.Classes.Path
 		}
 
 		/// <summary>
-		/// The first object linked to a point past the start, or null when the way is open.
+		/// The first object linked to a point before the target's own, or null when the way is open.
 		/// </summary>
 		public GameObject GetBlockerObject()
 		{
-			for (int i = 1; i < points.Length; i++)
+			for (int i = 0; i < points.Length - 1; i++)
 			{
 				if (points[i].GetObjectCount() > 0)
 				{

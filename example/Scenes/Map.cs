@@ -1,0 +1,48 @@
+using Assets.Game.Components;
+using Game;
+using Game.Components;
+using UnityEngine;
+using UnityEngine.UI;
+using B = Example.Build;
+
+namespace Example
+{
+    /// <summary>
+    /// The level map: buttons level0…level2 (number text, star1…star3 images) in a scroll view, the road marker,
+    /// the selection effect fx-icon-loop, edge arrows and the Play / Main menu buttons.
+    /// </summary>
+    public static class MapScene
+    {
+        public const int Levels = 3;
+
+        public static void Build()
+        {
+            B.Add<MenuScene>(B.Go("MenuScene"));
+            B.Go("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+            var canvas = B.Ui("Canvas", null, 640, 360, 1280, 720);
+            canvas.AddComponent<Canvas>();
+            var map = B.Add<UIGlobalMapWindow>(canvas);
+            var scroll = B.Ui("scroll", canvas.transform, 0, 0, 1280, 720);
+            map.scrollRect = scroll.AddComponent<ScrollRect>();
+            var content = B.Ui("content", scroll.transform, 0, 0, 4096, 720);
+            for (int i = 0; i < Levels; i++)
+            {
+                var button = B.Button("level" + i, content.transform, null, -300 + 300 * i, 0, 100, 100).gameObject;
+                B.Text("number", button.transform, string.Empty, 0, 0, 60, 40);
+                for (int s = 1; s <= 3; s++)
+                    B.Image("star" + s, button.transform, "Sprites/Map/star", -40 + 20 * s, -60, 20, 20);
+                B.Add<UILevelMapButton>(button, b =>
+                {
+                    b.enableSprite = B.Sprite("Sprites/Map/level-enabled");
+                    b.disableSprite = B.Sprite("Sprites/Map/level-disabled");
+                });
+            }
+            map.NextLevelRoad = B.Image("road-marker", content.transform, "Sprites/Map/road-marker", 0, 0, 40, 40).gameObject.AddComponent<Animator>();
+            B.Image("fx-icon-loop", content.transform, "Sprites/Map/fx-icon-loop", 0, 0, 120, 120).raycastTarget = false;
+            map.arrowLeft = B.Image("arrow-left", canvas.transform, "Sprites/Map/arrow-left", -600, 0, 60, 120);
+            map.arrowRight = B.Image("arrow-right", canvas.transform, "Sprites/Map/arrow-right", 600, 0, 60, 120);
+            B.Label(B.Button("play", canvas.transform, map.Play, 500, -300).transform, "ui.map.play");
+            B.Label(B.Button("mainmenu", canvas.transform, map.MainMenu, -500, -300).transform, "ui.map.mainmenu");
+        }
+    }
+}
