@@ -88,10 +88,13 @@ namespace Example
                 case "type":
                     var typeParts = arg.Split(new[] { ' ' }, 2);
                     var field = Resolve(typeParts[0]);
-                    if (field == null || field.GetComponent<InputField>() == null)
+                    var text = typeParts.Length > 1 ? typeParts[1] : string.Empty;
+                    if (field != null && field.GetComponent<Slider>() != null)
+                        field.GetComponent<Slider>().value = float.Parse(text, CultureInfo.InvariantCulture);
+                    else if (field == null || field.GetComponent<InputField>() == null)
                         Write("no input field " + typeParts[0]);
                     else
-                        field.GetComponent<InputField>().text = typeParts.Length > 1 ? typeParts[1] : string.Empty;
+                        field.GetComponent<InputField>().text = text;
                     break;
                 case "key":
                     Host.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
@@ -222,6 +225,9 @@ namespace Example
                 return "\"" + value + "\"";
             if (value is IEnumerable)
                 return "[" + string.Join(", ", ((IEnumerable)value).Cast<object>().Select(Value)) + "]";
+            var type = value.GetType();
+            if (type.IsClass && type.Assembly != typeof(object).Assembly && !(value is Delegate))
+                return "{" + string.Join(" ", type.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + Convert.ToString(f.GetValue(value), CultureInfo.InvariantCulture))) + "}";
             return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
     }

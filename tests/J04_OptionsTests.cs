@@ -3,7 +3,6 @@ using System.Linq;
 using Game.Classes;
 using Game.Services;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -18,12 +17,6 @@ namespace Tests
             return value;
         }
 
-        // The slider stand-in does not drag: setting its value is the drag.
-        static void Drag(string slider, float value)
-        {
-            Example.Player.Resolve(slider).GetComponent<Slider>().value = value;
-        }
-
         [Fact]
         public void J04_PreviewDiscardApplyAndRestart()
         {
@@ -32,7 +25,7 @@ namespace Tests
             {
                 s.CreateProfile("Oscar").Run("press menu/options", "wait 0.3");
                 Assert.Contains("value=100", s.Show("music-volume"));
-                Drag("music-volume", 40);
+                s.Run("type music-volume 40");
                 Assert.Equal(40, OptionsManager.MusicVolume);
                 Assert.Equal(OptionsManager.PreprocessVolume(0.4f), Mixer("MusicVolume"), 3);
                 s.Run("press options-window/window/discard", "wait 0.3");
@@ -40,7 +33,7 @@ namespace Tests
                 Assert.Equal(0, Mixer("MusicVolume"), 3);
 
                 s.Run("press menu/options", "wait 0.3");
-                Drag("sfx-volume", 30);
+                s.Run("type sfx-volume 30");
                 s.Run("press sfx-volume");
                 Assert.Equal(OptionsManager.PreprocessVolume(0.3f), Mixer("TestVolume"), 3);
                 Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "test" && a.outputAudioMixerGroup.name == "test");

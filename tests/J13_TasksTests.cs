@@ -82,7 +82,7 @@ namespace Tests
                 s.Run("click farm");
                 Assert.Equal(TR._("game.message.needmoreworkers"), s.LastRefusal());
                 s.Run("click wolf");
-                Assert.Single(s.Since(mark), l => l.Contains("TASK_CREATED"));
+                Assert.Single(s.Since(mark), l => l.StartsWith("event AchievementCounterEvent") && l.Contains("TASK_CREATED"));
             }
         }
 

@@ -25,7 +25,7 @@ namespace Tests
             {
                 s.Run("click fire");
                 Assert.Equal(TR._("hint.default.requirewell"), s.LastRefusal());
-                Assert.Empty(s.Events("AchievementCounterEvent").Where(l => l.Contains("TASK_CREATED")));
+                Assert.DoesNotContain(s.Events("AchievementCounterEvent"), l => l.Contains("TASK_CREATED"));
                 s.Run("click well");
                 s.Until(() => Get<ResourceRepairable>("well").level == 1, 10, "the well built");
                 s.Run("click fire");

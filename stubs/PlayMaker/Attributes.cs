@@ -5,7 +5,6 @@ namespace HutongGames.PlayMaker
 {
     public enum UIHint
     {
-        None,
         Variable
     }
 

@@ -31,9 +31,5 @@ namespace HutongGames.PlayMaker
         public virtual void OnUpdate()
         {
         }
-
-        public virtual void OnExit()
-        {
-        }
     }
 }

@@ -5,22 +5,15 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        private readonly string stateName;
         private readonly float time;
 
-        internal AnimatorStateInfo(string stateName, float time)
+        internal AnimatorStateInfo(float time)
         {
-            this.stateName = stateName;
             this.time = time;
         }
 
         /// <summary>Seconds in the state times the animator speed: the stand-in's states last one second.</summary>
         public float normalizedTime { get { return time; } }
-
-        public bool IsName(string name)
-        {
-            return stateName != null && stateName == name;
-        }
 
         /// <summary>No state carries tags.</summary>
         public bool IsTag(string tag)
@@ -30,14 +23,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps the parameters, layer weights and requested state names that are set and reads them back.
+    /// Keeps the parameters, layer weights and the time in the requested states and reads them back.
     /// It has no controller: HasState is false.
     /// </summary>
     public sealed class Animator : Behaviour
     {
         private Dictionary<string, object> parameters = new Dictionary<string, object>();
         private Dictionary<int, float> weights = new Dictionary<int, float>();
-        private Dictionary<int, string> stateNames = new Dictionary<int, string>();
         private Dictionary<int, float> stateTimes = new Dictionary<int, float>();
         private int m_LayerCount = 1;
 
@@ -65,13 +57,9 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters[name] = false; }
 
         public float GetFloat(string name) { return Get(name, 0f); }
         public bool GetBool(string name) { return Get(name, false); }
-        public int GetInteger(string name) { return Get(name, 0); }
 
         private T Get<T>(string name, T fallback)
         {
@@ -103,36 +91,17 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>Restarts the time in the state of the layer (-1 = layer 0).</summary>
         public void CrossFade(string stateName, float transitionDuration, int layer)
         {
-            Play(stateName, layer);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration)
-        {
-            Play(stateName, -1);
-        }
-
-        public void Play(string stateName)
-        {
-            Play(stateName, -1);
-        }
-
-        /// <summary>Records the state name for the layer (-1 = layer 0) and restarts its time.</summary>
-        public void Play(string stateName, int layer)
-        {
-            int index = layer < 0 ? 0 : layer;
-            stateNames[index] = stateName;
-            stateTimes[index] = 0f;
+            stateTimes[layer < 0 ? 0 : layer] = 0f;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            string stateName;
             float time;
-            stateNames.TryGetValue(layerIndex, out stateName);
             stateTimes.TryGetValue(layerIndex, out time);
-            return new AnimatorStateInfo(stateName, time);
+            return new AnimatorStateInfo(time);
         }
 
         private void Update()
@@ -229,11 +198,6 @@ namespace UnityEngine
                 system.m_Playing = true;
                 system.m_Started = Time.time;
             }
-        }
-
-        public void Stop()
-        {
-            Stop(true);
         }
 
         public void Stop(bool withChildren)

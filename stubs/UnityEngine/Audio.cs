@@ -34,9 +34,7 @@ namespace UnityEngine
     /// </summary>
     public sealed class AudioSource : Behaviour
     {
-        private float m_Volume = 1f;
         private bool m_Playing;
-        private bool m_Paused;
 
         public AudioClip clip;
         public bool loop;
@@ -45,44 +43,26 @@ namespace UnityEngine
         /// <summary>Seconds into the clip.</summary>
         public float time;
 
-        public float volume
-        {
-            get { return m_Volume; }
-            set { m_Volume = Mathf.Clamp01(value); }
-        }
-
         public bool isPlaying
         {
-            get { return m_Playing && !m_Paused && isActiveAndEnabled; }
+            get { return m_Playing && isActiveAndEnabled; }
         }
 
         public void Play()
         {
             time = 0f;
-            m_Paused = false;
             m_Playing = clip != null && isActiveAndEnabled;
         }
 
         public void Stop()
         {
             m_Playing = false;
-            m_Paused = false;
             time = 0f;
-        }
-
-        public void Pause()
-        {
-            m_Paused = m_Playing;
-        }
-
-        public void UnPause()
-        {
-            m_Paused = false;
         }
 
         private void Update()
         {
-            if (!m_Playing || m_Paused)
+            if (!m_Playing)
             {
                 return;
             }

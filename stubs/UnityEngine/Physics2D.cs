@@ -3,17 +3,14 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
-
-        /// <summary>Axis-aligned box: transform position + offset, size scaled by lossyScale; no depth.</summary>
+        /// <summary>Axis-aligned box: centred on the transform position, size scaled by lossyScale; no depth.</summary>
         public Bounds bounds
         {
             get
             {
                 Vector3 scale = transform.lossyScale;
                 Vector2 size = LocalSize;
-                Vector3 center = transform.position + new Vector3(offset.x * scale.x, offset.y * scale.y, 0f);
-                return new Bounds(center, new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), 0f));
+                return new Bounds(transform.position, new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), 0f));
             }
         }
 
@@ -43,16 +40,10 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
 
         public Transform transform
         {
             get { return collider != null ? collider.transform : null; }
-        }
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit.collider != null;
         }
     }
 
@@ -80,7 +71,6 @@ namespace UnityEngine
             }
             RaycastHit2D hit = new RaycastHit2D();
             hit.collider = best;
-            hit.point = best != null ? origin : Vector2.zero;
             return hit;
         }
 

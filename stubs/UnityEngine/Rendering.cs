@@ -35,12 +35,6 @@ namespace UnityEngine
             float value;
             return floats.TryGetValue(name, out value) ? value : 0f;
         }
-
-        /// <summary>True once the property was set.</summary>
-        public bool HasProperty(string name)
-        {
-            return floats.ContainsKey(name);
-        }
     }
 
     public class Renderer : Component
@@ -50,25 +44,13 @@ namespace UnityEngine
         public int sortingLayerID;
         public int sortingOrder;
 
-        // HOST-FACING: the size of the drawn art in local units (bounds = transform position, this size times lossyScale).
-        public Vector3 boundsSize = Vector3.one;
-
         private Material m_SharedMaterial;
         private Material m_Material;
 
+        /// <summary>The drawn art is one local unit square: centred on the transform position, lossyScale in size.</summary>
         public Bounds bounds
         {
-            get { return new Bounds(transform.position, Vector3.Scale(boundsSize, transform.lossyScale)); }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return m_Material != null && ReferenceEquals(m_Material.owner, this) ? m_Material : m_SharedMaterial; }
-            set
-            {
-                m_SharedMaterial = value;
-                m_Material = null;
-            }
+            get { return new Bounds(transform.position, transform.lossyScale); }
         }
 
         /// <summary>This renderer's own material, copied from the shared one on first use (also after Instantiate).</summary>
@@ -97,7 +79,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public sealed class Sprite : Object
@@ -129,11 +110,6 @@ namespace UnityEngine
         public static Object Load(string path)
         {
             return Load(path, typeof(Object));
-        }
-
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path, typeof(T)) as T;
         }
 
         /// <summary>
@@ -201,11 +177,6 @@ namespace UnityEngine
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return position;
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
         {
             return position;
         }

@@ -12,23 +12,7 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType
     {
-        easeInQuad,
-        easeOutQuad,
-        easeInOutQuad,
-        easeInCubic,
-        easeOutCubic,
-        easeInOutCubic,
-        easeInSine,
-        easeOutSine,
-        easeInOutSine,
-        easeInExpo,
-        easeOutExpo,
-        easeInOutExpo,
-        linear,
-        spring,
-        easeOutBounce,
-        easeOutElastic,
-        punch
+        linear
     }
 
     private enum Kind

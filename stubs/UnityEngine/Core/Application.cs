@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (Application, SystemLanguage): scenes come from the builders the host registers.
-using System;
-
 namespace UnityEngine
 {
     public sealed class Application
@@ -13,12 +11,7 @@ namespace UnityEngine
         }
 
         /// <summary>The host may set it (the player's system language).</summary>
-        public static SystemLanguage systemLanguage { get; set; }
-
-        public static string dataPath
-        {
-            get { return AppDomain.CurrentDomain.BaseDirectory; }
-        }
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
         public static void LoadLevel(string name)
         {
@@ -38,9 +31,6 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian,
-        Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish,
-        Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown = 42
+        English = 10, French = 14, German = 15, Italian = 21, Russian = 30, Spanish = 34, Swedish = 35
     }
 }

@@ -29,12 +29,6 @@ namespace UnityEngine
             set { go.name = value; }
         }
 
-        public string tag
-        {
-            get { return go.tag; }
-            set { go.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return go.CompareTag(tag);
@@ -43,11 +37,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return go.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -65,24 +54,9 @@ namespace UnityEngine
             return go.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public void SendMessage(string methodName)
-        {
-            go.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            go.SendMessage(methodName, value);
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             go.SendMessage(methodName, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            go.SendMessage(methodName, value, options);
         }
     }
 
@@ -127,22 +101,10 @@ namespace UnityEngine
                 routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in coroutines.ToArray())
-                if (c.Runs(routine))
-                    c.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines.ToArray())
                 c.Stop();
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

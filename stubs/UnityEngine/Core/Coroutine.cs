@@ -19,16 +19,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            seconds = time;
-        }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
     }
@@ -48,21 +38,11 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool Runs(IEnumerator routine)
-        {
-            return stack.Contains(routine);
-        }
-
         internal void Stop()
         {
             done = true;
             stack.Clear();
             owner.coroutines.Remove(this);
-        }
-
-        internal bool WaitsForEndOfFrame
-        {
-            get { return waitingOn is WaitForEndOfFrame; }
         }
 
         /// <summary>Whether the coroutine may go on now; end-of-frame waits only in the end-of-frame pass.</summary>
@@ -76,8 +56,6 @@ namespace UnityEngine
                 return false;
             if (waitingOn is WaitForSeconds)
                 return Time.time >= resumeAt;
-            if (waitingOn is WaitForSecondsRealtime)
-                return Time.realtimeSinceStartup >= resumeAt;
             var other = waitingOn as Coroutine;
             return other == null || other.done;
         }
@@ -121,8 +99,6 @@ namespace UnityEngine
                 stepFrame = Time.frameCount;
                 if (current is WaitForSeconds)
                     resumeAt = Time.time + ((WaitForSeconds)current).seconds;
-                else if (current is WaitForSecondsRealtime)
-                    resumeAt = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)current).seconds;
                 return;
             }
         }

@@ -50,7 +50,7 @@ namespace UnityEngine
         internal static Transform MakeRectTransform(GameObject go)
         {
             var old = go.transform;
-            var rect = new RectTransform { localPosition = old.localPosition, localScale = old.localScale, localRotation = old.localRotation };
+            var rect = new RectTransform { localPosition = old.localPosition, localScale = old.localScale };
             rect.gameObject = go;
             rect.parentTransform = old.parentTransform;
             if (old.parentTransform != null)

@@ -15,10 +15,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, new Type[0])
         {
         }
@@ -37,11 +33,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return (Transform)components[0]; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -178,11 +169,6 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -20,11 +20,6 @@ namespace UnityEngine
             Engine.scenes[name] = build;
         }
 
-        public static bool HasScene(string name)
-        {
-            return Engine.scenes.ContainsKey(name);
-        }
-
         /// <summary>Runs one frame of the given length (before the time scale).</summary>
         public static void Frame(float deltaTime)
         {

@@ -10,7 +10,6 @@ namespace UnityEngine
         static HashSet<int> down = new HashSet<int>();
         static HashSet<int> up = new HashSet<int>();
         static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        static HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; }
 
@@ -34,24 +33,9 @@ namespace UnityEngine
             return keysDown.Contains(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return keysDown.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return keysUp.Contains(key);
-        }
-
         public static bool anyKeyDown
         {
             get { return keysDown.Count > 0 || down.Count > 0; }
-        }
-
-        public static bool anyKey
-        {
-            get { return anyKeyDown; }
         }
 
         /// <summary>At the start of a frame: what the host pressed becomes down, last frame's presses become up.</summary>
@@ -60,7 +44,6 @@ namespace UnityEngine
             up = down;
             down = new HashSet<int>(pendingButtons);
             pendingButtons.Clear();
-            keysUp = keysDown;
             keysDown = new HashSet<KeyCode>(pendingKeys);
             pendingKeys.Clear();
         }
@@ -72,7 +55,6 @@ namespace UnityEngine
             down.Clear();
             up.Clear();
             keysDown.Clear();
-            keysUp.Clear();
             mousePosition = Vector3.zero;
         }
     }

@@ -89,11 +89,6 @@ namespace UnityEngine
             return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         }
 
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindObjectsOfType(type).FirstOrDefault();
-        }
-
         public static Object[] FindObjectsOfType(Type type)
         {
             var result = new List<Object>();

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (Transform, RectTransform): hierarchy, paths, positions and scales.
-// Rotation is kept but not applied: the game is 2D and never rotates a parent.
+// No rotation is kept: the game is 2D and never rotates a transform.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion localRotation = Quaternion.identity;
 
         public Transform parent
         {
@@ -96,14 +95,6 @@ namespace UnityEngine
             return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null)
-                return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(Math.Max(0, Math.Min(index, parentTransform.children.Count)), this);
-        }
-
         public Vector3 lossyScale
         {
             get
@@ -119,12 +110,6 @@ namespace UnityEngine
         {
             get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
             set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
-        }
-
-        public Quaternion rotation
-        {
-            get { return localRotation; }
-            set { localRotation = value; }
         }
 
         public Vector3 TransformPoint(Vector3 point)

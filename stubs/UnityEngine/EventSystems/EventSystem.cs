@@ -75,7 +75,7 @@ namespace UnityEngine.EventSystems
             {
                 return false;
             }
-            PointerEventData data = NewData(target.transform.position, target, PointerEventData.InputButton.Left);
+            PointerEventData data = NewData(target.transform.position, PointerEventData.InputButton.Left);
             GameObject press = PointerDown(target, data);
             PointerUp(press, target, data);
             return press != null;
@@ -90,7 +90,7 @@ namespace UnityEngine.EventSystems
             }
             Vector2 position = Input.mousePosition;
             GameObject hit = Raycast(position);
-            PointerEventData data = NewData(position, hit, PointerEventData.InputButton.Left);
+            PointerEventData data = NewData(position, PointerEventData.InputButton.Left);
             MoveHover(hit, data);
             for (int button = 0; button < pressed.Length; button++)
             {
@@ -107,15 +107,11 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        private PointerEventData NewData(Vector2 position, GameObject hit, PointerEventData.InputButton button)
+        private PointerEventData NewData(Vector2 position, PointerEventData.InputButton button)
         {
             PointerEventData data = new PointerEventData(this);
-            RaycastResult result = new RaycastResult();
-            result.gameObject = hit;
             data.position = position;
             data.button = button;
-            data.pointerCurrentRaycast = result;
-            data.pointerEnter = hovered;
             return data;
         }
 
@@ -125,10 +121,8 @@ namespace UnityEngine.EventSystems
             {
                 return null;
             }
-            GameObject press = ExecuteHierarchy<IPointerDownHandler>(hit, data, (h, d) => h.OnPointerDown(d))
+            return ExecuteHierarchy<IPointerDownHandler>(hit, data, (h, d) => h.OnPointerDown(d))
                 ?? GetEventHandler<IPointerClickHandler>(hit);
-            data.pointerPress = press;
-            return press;
         }
 
         private void PointerUp(GameObject press, GameObject hit, PointerEventData data)
@@ -137,7 +131,6 @@ namespace UnityEngine.EventSystems
             {
                 return;
             }
-            data.pointerPress = press;
             Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp(d));
             if (hit != null && GetEventHandler<IPointerClickHandler>(hit) == press)
             {
@@ -172,7 +165,6 @@ namespace UnityEngine.EventSystems
                     Execute<IPointerExitHandler>(t.gameObject, data, (h, d) => h.OnPointerExit(d));
                 }
             }
-            data.pointerEnter = hit;
             if (hit != null)
             {
                 for (Transform t = hit.transform; t != null && t != common; t = t.parent)

@@ -12,31 +12,15 @@ namespace UnityEngine.Events
     {
         private readonly List<Delegate> listeners = new List<Delegate>();
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         protected void AddDelegate(Delegate call)
         {
             listeners.Add(call);
-        }
-
-        protected void RemoveDelegate(Delegate call)
-        {
-            listeners.Remove(call);
         }
 
         /// <summary>A snapshot, so listeners may add or remove listeners while being called.</summary>
         protected Delegate[] Listeners()
         {
             return listeners.ToArray();
-        }
-
-        internal void CopyListenersFrom(UnityEventBase other)
-        {
-            listeners.Clear();
-            listeners.AddRange(other.listeners);
         }
     }
 
@@ -46,11 +30,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveDelegate(call);
         }
 
         public void Invoke()
@@ -68,11 +47,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveDelegate(call);
         }
 
         public void Invoke(T0 arg0)

@@ -28,15 +28,12 @@ namespace UnityEngine.UI
         public enum ScaleMode
         {
             ConstantPixelSize,
-            ScaleWithScreenSize,
-            ConstantPhysicalSize
+            ScaleWithScreenSize
         }
 
         public enum ScreenMatchMode
         {
-            MatchWidthOrHeight,
-            Expand,
-            Shrink
+            MatchWidthOrHeight
         }
 
         public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;

@@ -5,12 +5,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public bool interactable = true;
-
-        protected bool isPointerInside { get; private set; }
-        protected bool isPointerDown { get; private set; }
 
         /// <summary>interactable, and no enabled CanvasGroup on it or above it has interactable off.</summary>
         public virtual bool IsInteractable()
@@ -32,30 +29,13 @@ namespace UnityEngine.UI
             return true;
         }
 
+        /// <summary>Taking pointer down makes this the pressed object, so it gets the up and the click.</summary>
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                isPointerDown = true;
-            }
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                isPointerDown = false;
-            }
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-            isPointerInside = true;
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-            isPointerInside = false;
         }
 
         protected bool CanClick(PointerEventData eventData)
@@ -132,7 +112,6 @@ namespace UnityEngine.UI
         {
         }
 
-        private float m_MinValue;
         private float m_MaxValue = 1f;
         private bool m_WholeNumbers;
         private float m_Value;
@@ -142,16 +121,6 @@ namespace UnityEngine.UI
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
-        }
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value);
-            }
         }
 
         public float maxValue
@@ -174,7 +143,7 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Clamped to minValue..maxValue (rounded with wholeNumbers); a change calls onValueChanged.</summary>
+        /// <summary>Clamped to 0..maxValue (rounded with wholeNumbers); a change calls onValueChanged.</summary>
         public virtual float value
         {
             get { return m_Value; }
@@ -183,7 +152,7 @@ namespace UnityEngine.UI
 
         private void Set(float input)
         {
-            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            float newValue = Mathf.Clamp(input, 0f, m_MaxValue);
             if (m_WholeNumbers)
             {
                 newValue = Mathf.Round(newValue);

@@ -8,9 +8,6 @@ namespace uFrame.IOC
     public interface IUFrameContainer
     {
         TBase Resolve<TBase>(string name = null, bool requireInstance = false, params object[] args);
-        void RegisterInstance(Type baseType, object instance);
-        void RegisterInstance<TBase>(TBase instance);
-        void Inject(object obj);
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -32,11 +29,6 @@ namespace uFrame.IOC
         public void RegisterInstance(Type baseType, object instance)
         {
             instances[baseType] = instance;
-        }
-
-        public void RegisterInstance<TBase>(TBase instance)
-        {
-            RegisterInstance(typeof(TBase), instance);
         }
 
         public bool IsRegistered(Type type)

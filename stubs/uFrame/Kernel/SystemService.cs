@@ -1,5 +1,4 @@
 // Stand-in for uFrame (uFrame.Kernel): services held by the kernel and the loaders that add plain ones.
-using uFrame.IOC;
 using UnityEngine;
 
 namespace uFrame.Kernel
@@ -43,11 +42,6 @@ namespace uFrame.Kernel
     /// <summary>A component on the kernel object whose Load runs first in the kernel's loading.</summary>
     public class SystemLoader : MonoBehaviour
     {
-        public IUFrameContainer Container
-        {
-            get { return uFrameKernel.Container; }
-        }
-
         public virtual void Load()
         {
         }
