@@ -11,6 +11,15 @@ namespace Example
     /// </summary>
     public static class Build
     {
+        /// <summary>A menu-side scene's root (MenuScene, which brings the kernel) and its full-screen Canvas.</summary>
+        public static GameObject MenuCanvas()
+        {
+            Add<Game.MenuScene>(Go("MenuScene"));
+            var canvas = Ui("Canvas", null, 640, 360, 1280, 720);
+            canvas.AddComponent<Canvas>();
+            return canvas;
+        }
+
         public static GameObject Go(string name, Transform parent = null, float x = 0, float y = 0)
         {
             var go = new GameObject(name);

@@ -1,4 +1,3 @@
-using Game;
 using Game.Components;
 using UnityEngine;
 using B = Example.Build;
@@ -10,9 +9,7 @@ namespace Example
     {
         public static void Build()
         {
-            B.Add<MenuScene>(B.Go("MenuScene"));
-            var canvas = B.Ui("Canvas", null, 640, 360, 1280, 720);
-            canvas.AddComponent<Canvas>();
+            var canvas = B.MenuCanvas();
             var page = B.Image("page", canvas.transform, null, 0, 0, 1280, 720);
             var text = B.Text("text", canvas.transform, string.Empty, 0, -300, 1000, 80);
             B.Add<ComicsPlayer>(canvas, c =>

@@ -19,11 +19,9 @@ namespace Example
         public static void Build()
         {
             InitScene.SoundManagerAsset();
-            B.Add<MenuScene>(B.Go("MenuScene"));
+            var canvas = B.MenuCanvas();
             B.Add<MusicPlaylist>(B.Go("Music"), m => m.tracks = new[] { "music_menu" });
             var menu = B.Add<MainMenuController>(B.Go("MainMenuController"), c => c.levelName = "map");
-            var canvas = B.Ui("Canvas", null, 640, 360, 1280, 720);
-            canvas.AddComponent<Canvas>();
 
             var buttons = B.Ui("menu", canvas.transform);
             MenuButton(buttons.transform, "play", 200, menu.LoadLevel);

@@ -1,5 +1,4 @@
 using Assets.Game.Components;
-using Game;
 using Game.Components;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,10 +16,8 @@ namespace Example
 
         public static void Build()
         {
-            B.Add<MenuScene>(B.Go("MenuScene"));
+            var canvas = B.MenuCanvas();
             B.Go("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
-            var canvas = B.Ui("Canvas", null, 640, 360, 1280, 720);
-            canvas.AddComponent<Canvas>();
             var map = B.Add<UIGlobalMapWindow>(canvas);
             var scroll = B.Ui("scroll", canvas.transform, 0, 0, 1280, 720);
             map.scrollRect = scroll.AddComponent<ScrollRect>();

@@ -1,4 +1,3 @@
-using Game;
 using UnityEngine;
 using UnityEngine.UI;
 using WBTitles;
@@ -11,9 +10,7 @@ namespace Example
     {
         public static void Build()
         {
-            B.Add<MenuScene>(B.Go("MenuScene"));
-            var canvas = B.Ui("Canvas", null, 640, 360, 1280, 720);
-            canvas.AddComponent<Canvas>();
+            var canvas = B.MenuCanvas();
             var scroll = B.Ui("scroll", canvas.transform, 0, 0, 1280, 720);
             var content = B.Ui("content", scroll.transform, 0, 0, 1280, 2000);
             var row = B.Ui("row", content.transform, 0, 0, 1000, 60);
