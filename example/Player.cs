@@ -54,9 +54,10 @@ namespace Example
         /// <summary>Carries out one typed command; false once the program should end.</summary>
         public bool Execute(string line)
         {
-            var parts = line.Trim().Split(new[] { ' ' }, 2);
+            var parts = line.TrimStart().Split(new[] { ' ' }, 2);
             var verb = parts[0];
-            var arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+            var typed = parts.Length > 1 ? parts[1] : string.Empty;
+            var arg = typed.Trim();
             switch (verb)
             {
                 case "":
@@ -67,11 +68,15 @@ namespace Example
                 case "click":
                 case "rclick":
                 case "hover":
+                    // As a mouse does: the pointer reaches the object first, then the button goes down and up.
                     if (!PointAt(arg))
                         break;
-                    if (verb != "hover")
-                        Host.MouseDown(verb == "click" ? 0 : 1);
                     Frames(1);
+                    if (verb != "hover")
+                    {
+                        Host.MouseDown(verb == "click" ? 0 : 1);
+                        Frames(2);
+                    }
                     break;
                 case "press":
                     var target = Resolve(arg);
@@ -86,7 +91,7 @@ namespace Example
                     }
                     break;
                 case "type":
-                    var typeParts = arg.Split(new[] { ' ' }, 2);
+                    var typeParts = typed.Split(new[] { ' ' }, 2);
                     var field = Resolve(typeParts[0]);
                     var text = typeParts.Length > 1 ? typeParts[1] : string.Empty;
                     if (field != null && field.GetComponent<Slider>() != null)

@@ -29,7 +29,7 @@ namespace Tests
                 Assert.Contains("text=\"Oscar\"", s.Show("profile-display/name"));
 
                 // "Оsсаr" with the Cyrillic О, с and а.
-                s.Run("press profile-display/change", "wait 0.3", "press profile-select-window/window/create", "wait 0.3");
+                s.Run("click profile-display/change", "wait 0.3", "press profile-select-window/window/create", "wait 0.3");
                 s.Run("type name-input \u041Es\u0441\u0430r", "press profile-create-window/window/create", "wait 0.3");
                 AssertMessage(s, "A profile with this name already exists.");
                 s.Run("type name-input Bob", "press profile-create-window/window/create", "wait 0.3",

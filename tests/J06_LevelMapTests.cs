@@ -51,7 +51,7 @@ namespace Tests
                 Assert.Equal("map", Application.loadedLevelName);
                 s.Run("press level0", "wait 0.3");
                 Assert.Equal("comics1", Application.loadedLevelName);
-                s.Run("load map", "wait 0.3", "press level1", "press level1", "wait 0.3");
+                s.Run("load map", "wait 0.3", "click level1", "click level1", "wait 0.3");
                 Assert.Equal("level1", Application.loadedLevelName);
             }
         }

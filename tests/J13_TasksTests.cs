@@ -27,7 +27,7 @@ namespace Tests
                 Assert.Contains("event ShowArrowCmd target=bridge", s.Lines);
                 // Too little wood (6 needed): the hint, nothing taken.
                 s.Run("click bridge");
-                Assert.Equal(TR._("game.message.noresources"), s.LastRefusal());
+                Assert.Contains("text=\"" + TR._("game.message.noresources") + "\"", s.Show("hint-panel/header"));
                 Assert.Empty(s.Events("PopResourcesCmd"));
 
                 s.Run("click oak", "wait 1");

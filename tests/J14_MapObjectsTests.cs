@@ -131,6 +131,7 @@ namespace Tests
                 var oak = Get<ResourceRestoreable>("oak");
                 s.Run("click oak");
                 s.Until(() => oak.state == ResourceRestoreable.eState.RESTORE, 10, "harvested");
+                s.Run("wait 0");
                 Assert.Equal("stump", Shown("oak"));
                 Assert.False(oak.IsWorkAvailable());
                 s.Run("wait 7.8");

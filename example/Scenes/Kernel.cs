@@ -107,6 +107,7 @@ namespace Example
             TimePanel(frame.transform);
             B.Ui("ui-goals", frame.transform, -500, 250, 260, 120);
             var levelName = B.Text("ui-level-name", frame.transform, string.Empty, -500, 330);
+            levelName.raycastTarget = false;
             B.Add<UILevelNameComponent>(levelName.gameObject, c => c.levelName = levelName);
             return canvas.transform;
         }

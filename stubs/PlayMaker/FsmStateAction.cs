@@ -5,10 +5,10 @@ namespace HutongGames.PlayMaker
 {
     public abstract class FsmStateAction
     {
-        /// <summary>The GameObject of the FSM running the action; set by whoever plays the FSM.</summary>
+        /// <summary>The GameObject of the FSM running the action; the setter is host-facing (whoever plays the FSM).</summary>
         public GameObject Owner { get; set; }
 
-        /// <summary>Set by Finish; whoever plays the FSM clears it before entering the state again.</summary>
+        /// <summary>Set by Finish; the setter is host-facing (whoever plays the FSM clears it before entering the state again).</summary>
         public bool Finished { get; set; }
 
         public void Finish()
