@@ -91,6 +91,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheListHighlightsTheCurrentProfileOnOpenAndAfterRemovingIt()
+        {
+            using (var s = Menu.Start())
+            {
+                s.CreateProfile("Ann").CreateProfile("Bea").Run("press profile-display/change", "wait 0.3");
+                Assert.Equal(1, UIProfileSelectWindow.instance.selectedIndex);
+                s.Run("click profile1", "press profile-select-window/window/remove", "wait 0.3", "press prompt-window/window/ok", "wait 0.3",
+                    "press profile-select-window/window/select", "wait 0.3");
+                Assert.Contains("text=\"Ann\"", s.Show("profile-display/name"));
+                Assert.Empty(Host.Errors);
+            }
+        }
+
+        [Fact]
         public void AnUnreadableProfileFileIsRebuiltAsAFreshProfile()
         {
             var saveDir = Menu.NewSaveDir();

@@ -53,6 +53,23 @@ namespace Tests
         }
 
         [Fact]
+        public void TheFullscreenOptionReachesTheScreenWhenAppliedAndWhenLoaded()
+        {
+            var saveDir = Menu.NewSaveDir();
+            using (var s = Menu.Start(saveDir))
+            {
+                s.CreateProfile("Oscar").Run("press menu/options", "wait 0.3", "press fullscreen-option", "press options-window/window/apply", "wait 0.3");
+                Assert.False(Screen.fullScreen);
+            }
+            Screen.fullScreen = true;
+            using (Menu.Start(saveDir))
+            {
+                Assert.False(Screen.fullScreen);
+                Directory.Delete(saveDir, true);
+            }
+        }
+
+        [Fact]
         public void VolumesBecomeMixerDecibels()
         {
             Assert.Equal(0, OptionsManager.PreprocessVolume(1), 3);

@@ -74,6 +74,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterAProfileSwitchTasksCountForTheNewProfileFromItsOwnCounts()
+        {
+            using (var s = LevelFlow.Open(eGameMode.RELAX).Begin().Run("wait 0.5", "click oak", "load mainmenu", "wait 1"))
+            {
+                s.CreateProfile("Bob").Run("load level1", "wait 1").Begin().Run("wait 0.5", "click oak");
+                Assert.Equal(1, Profile().GetCounter("TASK_CREATED"));
+                Assert.Equal(1, UserProfileManager.GetInstance().GetProfile("Ann").GetCounter("TASK_CREATED"));
+                Assert.Equal(2, s.Events("AchievementUnlockedEvent").Count());
+            }
+        }
+
+        [Fact]
         public void Increase_TrueOnlyOnTheCrossingCall()
         {
             var a = new AchievementCounterService.sAchievement { maxCount = 3 };

@@ -62,6 +62,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheTestSoundGoesBackToThePoolWhenPlayed()
+        {
+            using (var s = Menu.Start())
+            {
+                s.CreateProfile("Ann").Run("press menu/options", "wait 1", "press sfx-volume", "wait 1");
+                var sound = SoundManager.GetInstance();
+                int sources = sound.GetComponentsInChildren<AudioSource>(true).Length;
+                s.Run("press sfx-volume", "wait 1", "press music-volume", "wait 1");
+                Assert.Equal(sources, sound.GetComponentsInChildren<AudioSource>(true).Length);
+                Assert.Empty(sound.playingSounds);
+            }
+        }
+
+        [Fact]
         public void Playlist_PicksFromTheLevelList_KeepsTheTrackOnAnOverlappingList()
         {
             using (var s = new Session("level1").Run("wait 1"))

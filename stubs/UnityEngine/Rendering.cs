@@ -144,6 +144,9 @@ namespace UnityEngine
         // HOST-FACING setters: the host decides the window size (default 1280x720).
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
+
+        // Plain state (Unity's own setter): there is no window to switch.
+        public static bool fullScreen { get; set; } = true;
     }
 
     /// <summary>Orthographic camera at the origin: a screen point is the world point of the same coordinates.</summary>

@@ -134,6 +134,7 @@ namespace Game.Classes
 
 		private static void ApplyVolumes()
 		{
+			Screen.fullScreen = Fullscreen;
 			SoundManager soundManager = UnityEngine.Object.FindObjectOfType<SoundManager>();
 			if (soundManager == null)
 			{

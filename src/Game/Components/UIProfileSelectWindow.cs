@@ -62,6 +62,7 @@ namespace Game.Components
                     slots[i].gameObject.SetActive(false);
                 }
             }
+            selectedIndex = pm.GetCurrentProfileIndex();
             UpdateSelection();
 
             createProfileButton.interactable = pm.profiles.Length < slots.Length;

@@ -78,10 +78,11 @@ namespace Game.Services
                 if (achievements.ContainsKey(x.ev))
                 {
                     // Before any profile exists (first start) nothing is counted.
-                    if (currentProfile == null)
-                        currentProfile = UserProfileManager.GetInstance().GetCurrentProfile(false);
+                    currentProfile = UserProfileManager.GetInstance().GetCurrentProfile(false);
                     if (currentProfile == null)
                         return;
+                    // Each achievement counts on from the current profile's own counter.
+                    achievements[x.ev].ForEach(a => a.currentCount = currentProfile.GetCounter(x.ev));
                     // The persisted counter is raised once per event, before each achievement's
                     // in-memory count.
                     currentProfile.IncreaseCounter(x.ev, x.count);

@@ -40,12 +40,12 @@ namespace Game.Services
             // 50 becomes 0.5.
             float decibelVolume = OptionsManager.PreprocessVolume(volume / 100);
             testMixer.audioMixer.SetFloat("TestVolume", decibelVolume);
-            // This sound is not added to playingSounds, so Update never releases it to the pool.
             AudioPoolable sound = poolManager.Fetch(original.name);
             sound.GetSource().clip = GetClipByName("test");
             sound.GetSource().outputAudioMixerGroup = testMixer;
             sound.GetSource().loop = false;
             sound.GetSource().Play();
+            playingSounds.Add(sound);
         }
 
         public static SoundManager GetInstance()
