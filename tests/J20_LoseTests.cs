@@ -1,4 +1,5 @@
 using Game.Classes;
+using Game.Services;
 using Xunit;
 
 namespace Tests
@@ -25,6 +26,21 @@ namespace Tests
                 Assert.StartsWith("show ui-lose-panel: inactive", s.Show("ui-lose-panel"));
                 Assert.Single(s.Events("LevelGameLose"));
                 Assert.Empty(UnityEngine.Host.Errors);
+            }
+        }
+
+        [Fact]
+        public void J20_WonWithTimeLeft_ExitToMap_NoLoseNoDaysNoStorms()
+        {
+            using (var s = LevelFlow.Open(eGameMode.CHALLENGE).Begin())
+            {
+                s.Run("wait 5");
+                LevelRuleController.Win(null);
+                s.Run("wait 12", "press ui-win-panel/window/exit", "wait 1");
+                var mark = s.Mark();
+                s.Run("wait 200");
+                Assert.DoesNotContain(s.Since(mark), l => l.StartsWith("event LevelGameLose") || l.StartsWith("event DayLeftEvent") || l.Contains("Storm"));
+                Assert.StartsWith("show ui-lose-panel: inactive", s.Show("ui-lose-panel"));
             }
         }
     }

@@ -93,6 +93,11 @@ namespace Game.Services
                 Run();
             });
 
+            OnEvent<SceneLoaderEvent>().Where(evt => evt.State == SceneState.Unloaded && evt.SceneRoot is GameScene).Subscribe(evt =>
+            {
+                state = eState.FINISHED;
+            });
+
             OnEvent<PushLevelTimeCmd>().Subscribe(x =>
             {
                 PushTime(x.time);
@@ -169,6 +174,7 @@ namespace Game.Services
             // Bronze is kept while any time remains.
             timeoutBronze = 0;
             timeoutCurrent = timeoutMax;
+            state = eState.RUNNING;
 
             var anchoredPosition = progress.rectTransform.anchoredPosition;
             var sizeDelta = progress.rectTransform.sizeDelta;
@@ -296,7 +302,8 @@ namespace Game.Services
                 return;
             }
 
-            if (uFrameKernel.IsKernelLoaded)
+            // Both clocks count only while a level runs: from Run until its scene unloads.
+            if (uFrameKernel.IsKernelLoaded && state == eState.RUNNING)
             {
                 // Any pushed input frame, such as dialogue or pre-win, pauses both clocks.
                 if (inputService.GetCurrentFrame() == null)

@@ -60,6 +60,8 @@ namespace Assets.Game.Services
 		{
             // Settings are reloaded and the storm timers reset on each game scene load.
             OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Loaded && x.SceneRoot is GameScene).Subscribe(x => InitConfigValues());
+            // Storms belong to the level being played: none once its scene unloads, nor a pending start.
+            OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Unloaded && x.SceneRoot is GameScene).Subscribe(x => { enabled = false; StopAllCoroutines(); });
 		}
 
         public override void Setup()
