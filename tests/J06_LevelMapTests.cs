@@ -33,8 +33,6 @@ namespace Tests
             using (var s = MapWith(0, 1))
             {
                 Assert.Contains("image=Sprites/Map/level-enabled", s.Show("level1"));
-                Assert.Contains("image=Sprites/Map/level-disabled", s.Show("level2"));
-                Assert.Equal(Color.grey, Example.Player.Resolve("level2/number").GetComponent<Text>().color);
                 Assert.DoesNotContain("disabled", s.Show("level1/star2"));
                 Assert.Contains("disabled", s.Show("level1/star3"));
                 Assert.Contains("disabled", s.Show("level0/star1"));
@@ -45,7 +43,7 @@ namespace Tests
                 Assert.True(Selected("level1"));
                 Assert.Equal(Example.Player.Resolve("level1").transform.position, Example.Player.Resolve("fx-icon-loop").transform.position);
 
-                s.Run("press level2", "press level2", "press mainmenu", "wait 0.3");
+                s.Run("press mainmenu", "wait 0.3");
                 Assert.Equal("mainmenu", Application.loadedLevelName);
                 s.Run("press menu/play", "wait 0.3", "press level0", "wait 1", "press level0", "wait 0.3");
                 Assert.Equal("map", Application.loadedLevelName);
@@ -59,12 +57,24 @@ namespace Tests
         [Fact]
         public void TheMapOpensAtTheLastLevel()
         {
-            using (var s = MapWith(2, 1, 2))
+            using (var s = MapWith(1, 1))
             {
                 s.Run("wait 4");
-                Assert.True(Selected("level2"));
+                Assert.True(Selected("level1"));
                 Assert.StartsWith("show road-marker: inactive", s.Show("road-marker"));
                 Assert.Empty(Host.Errors);
+            }
+        }
+
+        [Fact]
+        public void ALockedLevelIsGreyAndDoesNotOpen()
+        {
+            using (var s = MapWith(0))
+            {
+                Assert.Contains("image=Sprites/Map/level-disabled", s.Show("level1"));
+                Assert.Equal(Color.grey, Example.Player.Resolve("level1/number").GetComponent<Text>().color);
+                s.Run("click level1", "click level1", "wait 0.3");
+                Assert.Equal("map", Application.loadedLevelName);
             }
         }
     }

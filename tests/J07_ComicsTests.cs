@@ -19,7 +19,7 @@ namespace Tests
                 s.Run("wait 0.6", "click 10 10", "wait 0.1");
                 Assert.Contains("image=Comics/comics1/page3", s.Show("page"));
                 s.Run("wait 4.1");
-                Assert.Equal("level1", Application.loadedLevelName);
+                Assert.Equal("level0", Application.loadedLevelName);
             }
         }
     }

@@ -47,13 +47,12 @@ namespace Tests
                 var fsm = Get<PlayMakerFSM>("sword");
                 s.Until(() => fsm.SentEvents.Contains("ON_RESOURCE_TASK_FINISHED"), 8, "the sword fetched");
                 Assert.False(Player.Resolve("sword").activeSelf);
-                // The sword's FSM graph (PlayMaker's part) arms the workers; the tutorial FSM sets the bridge built.
-                foreach (var home in Object.FindObjectsOfType<LivingBuilding>())
-                    home.SetSkin(1);
+                // The sword's graph has armed the workers; the bridge set built (J13 builds it by clicks).
                 Player.Resolve("bridge").SendMessage("SendMessageSetState", 2);
                 s.Run("click wolf");
                 Assert.Equal(2, Count(Resource.eType.FOOD));
                 s.Until(() => !Player.Resolve("wolf").activeSelf, 12, "the wolf gone");
+                Assert.Single(s.Events("AchievementUnlockedEvent"), l => l.Contains("wolf_hunter"));
                 Assert.Empty(Host.Errors);
             }
         }

@@ -55,7 +55,7 @@ namespace Tests
                 Assert.Single(s.Events("LevelGameWin"));
 
                 s.Run("hover ui-win-panel/window/exit", "press ui-win-panel/window/exit", "wait 1");
-                Assert.Contains("image=Sprites/Map/level-enabled", s.Show("level2"));
+                Assert.True((bool)Profile().storage["challenge_level_2_avalible"]);
                 Assert.DoesNotContain("disabled", s.Show("level1/star3"));
                 Assert.StartsWith("show ui-win-panel: inactive", s.Show("ui-win-panel"));
 

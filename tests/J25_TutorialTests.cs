@@ -13,8 +13,9 @@ using static Tests.LevelPlay;
 namespace Tests
 {
     /// <summary>
-    /// J25: the tutorial's PlayMaker actions in level1, the test playing PlayMaker's part (entering a state's action,
-    /// updating it every frame until it finishes), with TutorialService, the black screen and the dialogue window.
+    /// J25: the tutorial level (level0) played by clicks through its graph on TutorialService's FSM, with the black screen
+    /// and the dialogue window; then the branches the graph does not take, the test playing PlayMaker's part in level1
+    /// (entering a state's action, updating it every frame until it finishes).
     /// </summary>
     public class J25_TutorialTests
     {
@@ -75,34 +76,66 @@ namespace Tests
         }
 
         [Fact]
-        public void J25_LockEntities_OnTheOak_ReleasedByClickingIt()
+        public void J25_TheTutorialLevel_StepByStepOnClicks_IsWon()
         {
-            using (var s = Start())
+            using (var s = Start(level: "level0"))
             {
-                Play(s, new FSM_LockEntities { guid = "oak", dialogName = "tutorial.oak" });
-                s.Run("wait 1");
+                // A dialogue and the UI tutorial's backdrop and arrow over a stopped clock.
+                Assert.Equal(TR._("dialogue.tutorial.welcome"), DialogueText(s));
+                Assert.Equal(new[] { 1f, 1f, 1f }, new[] { Alpha("tutorial/back"), Alpha("tutorial/arrow1"), Alpha("tutorial-black-screen") });
                 Assert.Equal(0, Time.timeScale);
-                Assert.Equal(1, Alpha("tutorial-black-screen"));
-                Assert.False(Enabled("sword"));
-                Assert.True(Enabled("oak"));
-                Assert.Equal(new[] { "Top", "Top", "Top" }, new[] { "oak/stump", "oak/sapling", "oak/grown" }.Select(Layer));
-                Assert.Equal(new[] { HintPoint("oak") }, Arrows());
-                Assert.Equal(TR._("dialogue.tutorial.oak"), DialogueText(s));
-                Assert.Contains("image=Icons/Dialogues/elder", s.Show("dialogue-tooltip/icon/Image"));
-
-                // Only the oak takes the click.
+                s.Run("click 0 1", "wait 0.2");
+                // The villager walks, one roof goes at once, the house's after a wait and a fade.
+                Assert.True(Get<Mover>("villager").IsMoving());
+                Assert.False(Player.Resolve("mainbuilding-roof").activeSelf);
+                s.Run("wait 1.3");
+                Assert.InRange(Get<SpriteRenderer>("roof").material.GetFloat("_CutOff"), 0.4f, 0.6f);
+                // The sword, disabled from the start, answers with its notice and arrow.
                 s.Run("click sword");
-                Assert.Empty(s.Events("PushTaskCmd"));
-                s.Run("click oak", "wait 1");
-                Assert.Equal(1, Time.timeScale);
-                Assert.True(Enabled("sword"));
-                Assert.Equal("Default", Layer("oak/grown"));
-                Assert.Empty(Arrows());
-                Assert.StartsWith("show dialogue-tooltip: inactive", s.Show("dialogue-tooltip"));
-                Assert.Equal(0, Alpha("tutorial-black-screen"));
-                Assert.Equal(new[] { "SKIP_TUTORIAL_LMB" }, Sent());
-                Assert.Single(s.Events("PushTaskCmd taskTarget=oak"));
+                Assert.Equal(TR._("hint.tutorial.sword"), s.LastRefusal());
+                Assert.Equal(new[] { HintPoint("sword") }, Arrows());
+
+                // An effect and a sound on the house after their time, then the lock on the oak.
+                s.Run("wait 1.6");
+                Assert.False(Player.Resolve("roof").activeSelf);
+                Assert.Single(s.Events("PlayFXCmd fxName=\"fx-repairs\" position=(-3.5, 0.5, 0.0) owner=house"));
+                Assert.Equal(new Vector3(-3.5f, 1.1f, 0), Object.FindObjectsOfType<AudioPoolable>().Single(a => a.GetSource().clip != null && a.GetSource().clip.name == "build_up").transform.position);
+                Assert.Equal(0, Time.timeScale);
+                Assert.False(Enabled("well"));
+                Assert.Contains(HintPoint("oak"), Arrows());
+                Assert.Equal(TR._("dialogue.tutorial.oak"), DialogueText(s));
+                s.Run("click well", "click oak", "wait 1.2");
+                Assert.Single(s.Events("PushTaskCmd"));
+                Assert.Contains("event PushTaskCmd taskTarget=oak", s.Lines);
+                Assert.Equal(2, Get<ResourceRepairable>("bridge").level);
+
+                // The sword enabled and shown over a stopped clock; a click anywhere ends the tutorial.
+                Assert.Equal("Top", Layer("sword"));
+                Assert.Equal(TR._("dialogue.tutorial.sword"), DialogueText(s));
+                Assert.Equal(0, Time.timeScale);
+                s.Run("click 0 1", "wait 2");
+                Assert.Contains("event GoalEventCmd ev=\"tutorial_done\" data=null", s.Lines);
+                Assert.Single(s.Events("LevelGameWin"));
+                Assert.Equal(new[] { "SKIP_TUTORIAL", "SKIP_TUTORIAL_LMB", "SKIP_TUTORIAL" }, Sent());
+                Assert.True(Get<ResourceMapEntity>("sword").isEnabled);
+                Assert.InRange(Vector2.Distance(Player.Resolve("villager").transform.position, Player.Resolve("stones").transform.position), 0, 0.2f);
                 Assert.Empty(Host.Errors);
+            }
+        }
+
+        [Fact]
+        public void J25_TutorialOff_FakeLocks_AClickOutsideTheUISkipsEach()
+        {
+            using (var s = new Session("level0"))
+            {
+                OptionsManager.Tutorial = false;
+                s.Run("wait 2", "press ui-briefing-panel/window/close", "wait 1", "click 640 360", "wait 0.5", "click spell-bar");
+                Assert.Empty(Sent());
+                s.Run("click 0 1", "wait 3.5", "click 0 1", "wait 1.5", "click 0 1", "wait 2");
+                Assert.Equal(3, s.Events("LockScreenFake").Count());
+                Assert.Empty(s.Events("LockScreenType1Event"));
+                Assert.Empty(s.Events("LockScreenType2Event"));
+                Assert.Single(s.Events("LevelGameWin"));
             }
         }
 
@@ -150,195 +183,15 @@ namespace Tests
         }
 
         [Fact]
-        public void J25_ShowUITutorial_BackdropAndArrow_LeftClickFadesThemOut()
+        public void TimedActions_EnteredAgain_CountTheirFullTimeAgain()
         {
             using (var s = Start())
             {
-                var action = Play(s, new FSM_ShowUITutorial { type = 2, dialogName = "tutorial.spells" }, 1);
-                Assert.False(action.Finished);
-                Assert.Equal(0, Time.timeScale);
-                // Faded in while the game clock stands still.
-                Assert.Equal(new[] { 1f, 1f }, new[] { Alpha("tutorial/back"), Alpha("tutorial/arrow3") });
-                Assert.Contains(" disabled", s.Show("tutorial/arrow1"));
-                Assert.Equal(1, Alpha("tutorial-black-screen"));
-                Assert.Equal(TR._("dialogue.tutorial.spells"), DialogueText(s));
-
-                s.Run("click 640 360", "wait 0.2");
-                Assert.Equal(1, Time.timeScale);
-                Assert.InRange(Alpha("tutorial/back"), 0.1f, 0.9f);
-                s.Run("wait 0.5");
-                Assert.Equal(new[] { 0f, 0f }, new[] { Alpha("tutorial/back"), Alpha("tutorial/arrow3") });
-                Assert.Contains(" disabled", s.Show("tutorial/arrow3"));
-                Assert.StartsWith("show dialogue-tooltip: inactive", s.Show("dialogue-tooltip"));
-                Assert.Equal(new[] { "SKIP_TUTORIAL" }, Sent());
-                Assert.Empty(Host.Errors);
-            }
-        }
-
-        [Fact]
-        public void J25_ShowTutorialObject_ArrowAndSpritesUp_LeftClickPutsThemBack()
-        {
-            using (var s = Start())
-            {
-                Play(s, new FSM_ShowTutorialObject { guid = "sword", dialogName = "tutorial.sword" });
-                s.Run("wait 0.5");
-                Assert.Equal(0, Time.timeScale);
-                Assert.Equal("Top", Layer("sword"));
-                Assert.Equal(new[] { HintPoint("sword") }, Arrows());
-                Assert.Equal(TR._("dialogue.tutorial.sword"), DialogueText(s));
-                // Nothing else is locked: other objects keep their colliders.
-                Assert.True(Enabled("oak"));
-
-                s.Run("click 0 1", "wait 0.5");
-                Assert.Equal(1, Time.timeScale);
-                Assert.Equal("Default", Layer("sword"));
-                Assert.Empty(Arrows());
-                Assert.StartsWith("show dialogue-tooltip: inactive", s.Show("dialogue-tooltip"));
-                Assert.Equal(new[] { "SKIP_TUTORIAL" }, Sent());
-            }
-        }
-
-        [Fact]
-        public void J25_TutorialOff_FakeLock_AClickOutsideTheUISkips()
-        {
-            using (var s = Start())
-            {
-                OptionsManager.Tutorial = false;
-                Play(s, new FSM_LockEntities { guid = "oak", dialogName = "tutorial.oak" });
-                Play(s, new FSM_ShowTutorialObject { guid = "sword", dialogName = "tutorial.sword" });
-                Play(s, new FSM_ShowUITutorial { type = 0, dialogName = "tutorial.spells" });
-                Assert.Equal(3, s.Events("LockScreenFake").Count());
-                Assert.Empty(s.Events("ShowDialogueCmd"));
-                Assert.Empty(s.Events("LockScreenType1Event"));
-                Assert.Equal(1, Time.timeScale);
-                Assert.True(Enabled("sword"));
-
-                s.Run("click spell-bar");
-                Assert.Empty(Sent());
-                s.Run("click 0 1", "click 0 1");
-                Assert.Equal(new[] { "SKIP_TUTORIAL" }, Sent());
-            }
-        }
-
-        [Fact]
-        public void J25_ShowDialogue_AClickClosesIt()
-        {
-            using (var s = Start())
-            {
-                Assert.True(Play(s, new FSM_ShowDialogue { name = "tutorial.welcome" }).Finished);
-                s.Run("wait 0.5");
-                Assert.Equal(TR._("dialogue.tutorial.welcome"), DialogueText(s));
-                Assert.Contains("image=Icons/Dialogues/elder", s.Show("dialogue-tooltip/icon/Image"));
-                Assert.Equal("dialogue", Service<InputService>().GetCurrentFrame());
-
-                // The click goes to the dialogue, not to the map.
-                s.Run("click oak");
-                Assert.StartsWith("show dialogue-tooltip: inactive", s.Show("dialogue-tooltip"));
-                Assert.Null(Service<InputService>().GetCurrentFrame());
-                Assert.Empty(s.Events("PushTaskCmd"));
-                s.Run("click oak");
-                Assert.Single(s.Events("PushTaskCmd"));
-                Assert.Empty(Host.Errors);
-            }
-        }
-
-        [Fact]
-        public void J25_SendQuestEvent_CompletesTheTaskEventGoal()
-        {
-            using (var s = Start())
-            {
-                // The tutorial's goal list (level_0: a task-event goal completed by the tutorial's quest event).
-                GameScene.overrideLevelNumber = 0;
-                s.Run("load level1", "wait 2", "press ui-briefing-panel/window/close", "wait 1", "click 640 360", "wait 0.5");
-                var row = Player.Resolve("ui-goals/goal(Clone)");
-                Assert.Contains(TR._("goal.level_0.tutorial"), s.Show("ui-goals/goal(Clone)/Text"));
-                Play(s, new FSM_SendQuestEvent { ev = "TUTORIAL_DONE" });
-                Assert.Contains("event GoalEventCmd ev=\"TUTORIAL_DONE\" data=null", s.Lines);
-                Assert.True(row.GetComponent<Animator>().GetBool("isComplete"));
-                Assert.Single(s.Events("LevelGameWin"));
-                Assert.Empty(Host.Errors);
-            }
-        }
-
-        [Fact]
-        public void J25_DisableObjectWithNotification_ClickShowsTheRedHintAndArrow_EnableObject()
-        {
-            using (var s = Start())
-            {
-                Assert.True(Play(s, new FSM_DisableObjectWithNotification(), 0, "sword").Finished);
-                s.Run("click sword");
-                Assert.Equal(TR._("hint.tutorial.sword"), s.LastRefusal());
-                Assert.Contains("headerColor=RGBA(0.737, 0.043, 0.043, 1.000)", s.Events("ShowHintCmd").Single(l => l.Contains("click=True")));
-                Assert.Equal(new[] { HintPoint("sword") }, Arrows());
-                Assert.Empty(s.Events("PushTaskCmd"));
-
-                Play(s, new FSM_EnableObject { gameObject = Player.Resolve("sword") });
-                s.Run("wait 2.5", "click sword");
-                Assert.Single(s.Events("PushTaskCmd taskTarget=sword"));
-                Assert.Single(s.Events("ShowHintCmd"), l => l.Contains("click=True"));
-            }
-        }
-
-        [Fact]
-        public void J25_MoveCharacter_TheVillagerWalksToTheStones_FinishesOnArrival()
-        {
-            using (var s = Start())
-            {
-                var villager = Player.Resolve("villager");
-                var action = Play(s, new FSM_MoveCharacter { go = Player.Resolve("stones") }, 0.3f, "villager");
-                Assert.False(action.Finished);
-                Assert.True(villager.GetComponent<Mover>().IsMoving());
-                Update(s, action, 10);
-                Assert.True(action.Finished);
-                Assert.InRange(Vector2.Distance(villager.transform.position, Player.Resolve("stones").transform.position), 0, 0.2f);
-            }
-        }
-
-        [Fact]
-        public void J25_RemoveRoofByTime_WaitsThenFadesOverItsTime_ThenHides()
-        {
-            using (var s = Start())
-            {
-                var roof = Get<SpriteRenderer>("roof");
-                Assert.True(Play(s, new FSM_RemoveRoofByTime { fsmGameObject = roof.gameObject, maxTimeout = 2, maxWaitTimeout = 0.5f }, 1).Finished);
-                s.Run("wait 0.3");
-                Assert.Equal(0, roof.material.GetFloat("_CutOff"));
-                // 0.5 s into a 2 s fade (after the 0.5 s wait): three quarters left.
-                s.Run("wait 0.7");
-                Assert.InRange(roof.material.GetFloat("_CutOff"), 0.7f, 0.8f);
-                s.Run("wait 1");
-                Assert.InRange(roof.material.GetFloat("_CutOff"), 0.2f, 0.3f);
-                Assert.True(roof.gameObject.activeSelf);
-                s.Run("wait 0.6");
-                Assert.False(roof.gameObject.activeSelf);
-            }
-        }
-
-        [Fact]
-        public void J25_PlayFX_PlaySound_ChangeState_FireOnceTheirTimeRunsOut()
-        {
-            using (var s = Start())
-            {
-                var fx = Play(s, new FSM_PlayFXByTime { go = Player.Resolve("well"), time = 1, fxName = "fx-repairs" }, 0.9f);
-                var sound = Play(s, new FSM_PlaySound { go = Player.Resolve("well"), time = 1, soundName = "build_up", soundPosition = new Vector3(2, 2, 0) }, 0.9f);
-                var state = Play(s, new Fsm_ChangeStateByTime { go = Player.Resolve("bridge"), time = 1, idx = 2 }, 0.9f);
-                Assert.False(fx.Finished || sound.Finished || state.Finished);
-                Assert.Empty(s.Events("PlayFXCmd fxName=\"fx-repairs\""));
-                Assert.Equal(0, Get<ResourceRepairable>("bridge").level);
-
-                foreach (var action in new FsmStateAction[] { fx, sound, state })
-                    Update(s, action, 0.2f);
-                Assert.Single(s.Events("PlayFXCmd fxName=\"fx-repairs\" position=(-1.5, -0.2, 0.0) owner=well"));
-                var played = Object.FindObjectsOfType<AudioPoolable>().Single(a => a.GetSource().clip != null && a.GetSource().clip.name == "build_up");
-                Assert.Equal(new Vector3(2, 2, 0), played.transform.position);
-                Assert.Equal(2, Get<ResourceRepairable>("bridge").level);
-                Assert.StartsWith("show bridge/level2: active", s.Show("bridge/level2"));
-
-                // Entered again, the state counts its full time again.
+                var fx = Play(s, new FSM_PlayFXByTime { go = Player.Resolve("well"), time = 1, fxName = "fx-repairs" }, 1.1f);
+                Assert.True(fx.Finished);
                 Assert.False(Play(s, fx, 0.5f).Finished);
                 Assert.True(Update(s, fx, 0.6f).Finished);
                 Assert.Equal(2, s.Events("PlayFXCmd fxName=\"fx-repairs\"").Count());
-                Assert.Empty(Host.Errors);
             }
         }
     }

@@ -11,10 +11,10 @@ namespace Tests
     /// <summary>Playing level1 as a player does: through the briefing and the start panel, then reading the screen and the services.</summary>
     static class LevelPlay
     {
-        /// <summary>level1 loaded, the briefing closed and the start panel clicked away: the clocks run, the map takes input.</summary>
-        public static Session Start(string saveDir = null)
+        /// <summary>The level loaded, the briefing closed and the start panel clicked away: the clocks run, the map takes input.</summary>
+        public static Session Start(string saveDir = null, string level = "level1")
         {
-            var s = new Session("level1", saveDir);
+            var s = new Session(level, saveDir);
             s.Run("wait 2", "press ui-briefing-panel/window/close", "wait 1", "click 640 360", "wait 0.5");
             return s;
         }

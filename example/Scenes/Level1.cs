@@ -2,6 +2,9 @@ using Assets.Game.Classes;
 using Game;
 using Game.Classes;
 using Game.Components;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using B = Example.Build;
@@ -17,8 +20,15 @@ namespace Example
     {
         public static void Build()
         {
+            Map("level1");
+            SwordGraph();
+        }
+
+        /// <summary>The level's map under the GameScene root `root` (level0 plays on it too).</summary>
+        public static void Map(string root)
+        {
             InitScene.SoundManagerAsset();
-            B.Go("level1").AddComponent<GameScene>();
+            B.Go(root).AddComponent<GameScene>();
             AddCamera();
             AddBackground();
             B.Go("root");
@@ -205,12 +215,24 @@ namespace Example
             Entity<ResourceRestoreable>(MapObject("oak", from, -5.5f, 0.3f, 1, "stump", "sapling", "grown"), "resource.tree");
         }
 
-        /// <summary>`sword` (id sword): a worker fetches it; its FSM graph (an asset) then arms the workers (skin 1).</summary>
+        /// <summary>`sword` (id sword): a worker fetches it; its FSM graph (SwordGraph) then arms the workers.</summary>
         static void AddSword(PathPoint from)
         {
             var sword = MapObject("sword", from, -2.5f, -3.2f, 0.6f);
             sword.AddComponent<PlayMakerFSM>();
             Entity<ResourceMapEntity>(sword, "sword");
+        }
+
+        /// <summary>
+        /// The sword's FSM graph as a level designer gives it: from `start` (with the given actions), once its task has
+        /// finished, `arm` calls SetSkin(1) on every living building, so their workers carry the sword.
+        /// </summary>
+        public static void SwordGraph(params FsmStateAction[] start)
+        {
+            var arm = Object.FindObjectsOfType<LivingBuilding>().Select(b => new CallMethod { behaviour = b, methodName = "SetSkin", parameters = new object[] { 1 } });
+            GameObject.Find("sword").GetComponent<PlayMakerFSM>().SetGraph(
+                new FsmState("start", start) { Transitions = { { "ON_RESOURCE_TASK_FINISHED", "arm" } } },
+                new FsmState("arm", arm.ToArray()));
         }
 
         /// <summary>`well` (id well, tag Well) to build before the fire.</summary>

@@ -7,12 +7,12 @@ using B = Example.Build;
 namespace Example
 {
     /// <summary>
-    /// The level map: buttons level0…level2 (number text, star1…star3 images) in a scroll view, the road marker,
+    /// The level map: a button per level scene, level0…level1 (number text, star1…star3 images) in a scroll view, the road marker,
     /// the selection effect fx-icon-loop, edge arrows and the Play / Main menu buttons.
     /// </summary>
     public static class MapScene
     {
-        public const int Levels = 3;
+        public const int Levels = 2;
 
         public static void Build()
         {

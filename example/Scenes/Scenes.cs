@@ -13,6 +13,7 @@ namespace Example
             Host.RegisterScene("map", MapScene.Build);
             Host.RegisterScene("titles", TitlesScene.Build);
             Host.RegisterScene("comics1", ComicsScene.Build);
+            Host.RegisterScene("level0", Level0Scene.Build);
             Host.RegisterScene("level1", Level1Scene.Build);
         }
     }
