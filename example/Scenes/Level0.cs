@@ -28,6 +28,7 @@ namespace Example
                 new FsmState("walk", new FSM_MoveCharacter { go = GameObject.Find("stones") }));
             Level1Scene.SwordGraph(new FSM_DisableObjectWithNotification());
             var house = GameObject.Find("house");
+            var houseRoof = GameObject.Find("roof");
             var sword = GameObject.Find("sword");
             // No lock follows another at once: a click that releases one can't reach the next.
             B.Add<TutorialGraph>(B.Go("tutorial"), t => t.states = new[]
@@ -37,11 +38,11 @@ namespace Example
                 new FsmState("village",
                     new CallMethod { behaviour = villager, methodName = "SendEvent", parameters = new object[] { "WALK" } },
                     new FSM_RemoveRoof { go = roof },
-                    new FSM_RemoveRoofByTime { fsmGameObject = GameObject.Find("roof"), maxWaitTimeout = 0.5f, maxTimeout = 2 })
+                    new FSM_RemoveRoofByTime { fsmGameObject = houseRoof, maxWaitTimeout = 0.5f, maxTimeout = 2 })
                     { Transitions = { { "FINISHED", "house" } } },
                 new FsmState("house",
                     new FSM_PlayFXByTime { go = house, time = 3, fxName = "fx-repairs" },
-                    new FSM_PlaySound { go = house, time = 3, soundName = "build_up", soundPosition = GameObject.Find("roof").transform.position })
+                    new FSM_PlaySound { go = house, time = 3, soundName = "build_up", soundPosition = houseRoof.transform.position })
                     { Transitions = { { "FINISHED", "oak" } } },
                 new FsmState("oak", new FSM_LockEntities { guid = "oak", dialogName = "tutorial.oak" })
                     { Transitions = { { "SKIP_TUTORIAL_LMB", "bridge" }, { "SKIP_TUTORIAL", "bridge" } } },

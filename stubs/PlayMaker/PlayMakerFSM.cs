@@ -16,9 +16,6 @@ public class PlayMakerFSM : MonoBehaviour
     [NonSerialized]
     private FsmState current;
 
-    [NonSerialized]
-    private bool starting;
-
     /// <summary>Host-facing (not PlayMaker API): every event sent to this FSM, oldest first.</summary>
     public List<string> SentEvents
     {
@@ -35,7 +32,6 @@ public class PlayMakerFSM : MonoBehaviour
     {
         states = graph;
         current = null;
-        starting = graph.Length > 0;
     }
 
     /// <summary>The current state takes its transition for the event at once.</summary>
@@ -49,9 +45,8 @@ public class PlayMakerFSM : MonoBehaviour
 
     private void Update()
     {
-        if (starting)
+        if (current == null && states.Length > 0)
         {
-            starting = false;
             Enter(states[0].Name);
         }
         else if (current != null)
