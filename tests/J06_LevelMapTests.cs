@@ -45,9 +45,9 @@ namespace Tests
 
                 s.Run("press mainmenu", "wait 0.3");
                 Assert.Equal("mainmenu", Application.loadedLevelName);
-                s.Run("press menu/play", "wait 0.3", "press level0", "wait 1", "press level0", "wait 0.3");
+                s.Run("press menu/play", "wait 0.3", "click level0", "wait 1", "click level0", "wait 0.3");
                 Assert.Equal("map", Application.loadedLevelName);
-                s.Run("press level0", "wait 0.3");
+                s.Run("click level0", "wait 0.3");
                 Assert.Equal("comics1", Application.loadedLevelName);
                 s.Run("load map", "wait 0.3", "click level1", "click level1", "wait 0.3");
                 Assert.Equal("level1", Application.loadedLevelName);

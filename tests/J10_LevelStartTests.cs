@@ -47,5 +47,18 @@ namespace Tests
                 Assert.Null(profile.storage["relax_latest_level"]);
             }
         }
+
+        [Fact]
+        public void ABriefingAfterOneWithFewerGoals_ShowsEachOfItsGoals()
+        {
+            using (var s = Menu.Start().CreateProfile("Ann").Run("load level0", "wait 1", "press ui-briefing-panel/window/close", "load level1", "wait 1"))
+            {
+                Assert.Equal("show goals/goal1: active text=\"" + TR._("goal.level_1.sword") + "\"", s.Show("goals/goal1"));
+                s.Begin();
+                Assert.Single(s.Events("LevelGameStart"));
+                s.Run("load level0", "wait 1");
+                Assert.StartsWith("show goals/goal1: inactive", s.Show("goals/goal1"));
+            }
+        }
     }
 }

@@ -34,7 +34,9 @@ namespace Example
                     b.disableSprite = B.Sprite("Sprites/Map/level-disabled");
                 });
             }
-            map.NextLevelRoad = B.Image("road-marker", content.transform, "Sprites/Map/road-marker", 0, 0, 40, 40).gameObject.AddComponent<Animator>();
+            var roadMarker = B.Image("road-marker", content.transform, "Sprites/Map/road-marker", 0, 0, 40, 40);
+            roadMarker.raycastTarget = false;
+            map.NextLevelRoad = roadMarker.gameObject.AddComponent<Animator>();
             B.Image("fx-icon-loop", content.transform, "Sprites/Map/fx-icon-loop", 0, 0, 120, 120).raycastTarget = false;
             map.arrowLeft = B.Image("arrow-left", canvas.transform, "Sprites/Map/arrow-left", -600, 0, 60, 120);
             map.arrowRight = B.Image("arrow-right", canvas.transform, "Sprites/Map/arrow-right", 600, 0, 60, 120);

@@ -54,12 +54,11 @@ namespace Game.Components
             var goalTransform = transform.FindChild("main_container/container/goals");
             for (int i = 0; i < goalTransform.childCount; i++)
             {
-                // Goal rows past the goals given are hidden; rows are never reactivated, so a
-                // later briefing with more goals keeps them hidden.
+                // Rows for the goals given are shown again, since an earlier briefing may have
+                // hidden them; rows past the goals are hidden.
+                goalTransform.GetChild(i).gameObject.SetActive(i < goals.Length);
                 if (i < goals.Length)
                     goalTransform.GetChild(i).GetComponentInChildren<Text>().text = goals[i];
-                else
-                    goalTransform.GetChild(i).gameObject.SetActive(false);
             }
             Show();
         }
