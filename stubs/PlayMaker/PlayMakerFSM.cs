@@ -38,9 +38,7 @@ public class PlayMakerFSM : MonoBehaviour
     public void SendEvent(string eventName)
     {
         SentEvents.Add(eventName);
-        string target;
-        if (current != null && current.Transitions.TryGetValue(eventName, out target))
-            Enter(target);
+        Take(eventName);
     }
 
     private void Update()
@@ -74,8 +72,15 @@ public class PlayMakerFSM : MonoBehaviour
 
     private void TakeFinished()
     {
+        if (current.Actions.All(a => a.Finished))
+            Take("FINISHED");
+    }
+
+    /// <summary>Enters the state the current state's transition for the event leads to, if it has one.</summary>
+    private void Take(string eventName)
+    {
         string target;
-        if (current.Actions.All(a => a.Finished) && current.Transitions.TryGetValue("FINISHED", out target))
+        if (current != null && current.Transitions.TryGetValue(eventName, out target))
             Enter(target);
     }
 }
