@@ -139,6 +139,14 @@ namespace Tests
                 s.Run("wait 0.4");
                 Assert.Equal(ResourceRestoreable.eState.READY, oak.state);
                 Assert.Equal("grown", Shown("oak"));
+
+                // With no regrowth time it is ready again at once.
+                oak.restoreTime = 0;
+                var wood = Count(Resource.eType.WOOD);
+                s.Run("click oak");
+                s.Until(() => Count(Resource.eType.WOOD) > wood, 20, "harvested again");
+                Assert.Equal(ResourceRestoreable.eState.READY, oak.state);
+                Assert.Equal("grown", Shown("oak"));
             }
         }
 

@@ -60,6 +60,11 @@ namespace Tests
                 Assert.Equal(3, Stars());
                 Assert.Empty(s.Events("LevelGameLose"));
                 Assert.Equal(18, s.Events("DayLeftEvent").Count());
+
+                // The next level, played in challenge mode, shows its countdown again.
+                UserProfileManager.GetInstance().GetCurrentProfile(false).SetGameMode(eGameMode.CHALLENGE);
+                s.Run("load level1", "wait 1");
+                Assert.StartsWith("show level-time-panel: active", s.Show("level-time-panel"));
             }
         }
 

@@ -3,6 +3,7 @@ using Example;
 using Game;
 using Game.Classes;
 using Game.Components;
+using Game.Services;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -38,6 +39,11 @@ namespace Tests
                 Assert.EndsWith(": 7 of 9", rows[0].transform.Find("Text").GetComponent<Text>().text);
                 Assert.False(rows[0].GetComponent<Animator>().GetBool("isComplete"));
                 Assert.Empty(s.Events("LevelGameWin"));
+
+                // The sword's finish reported once more (as a reload of a finished object does) leaves its goal done.
+                Publish(new GoalEventCmd { ev = "TASK_FINISHED", data = new object[] { "sword" } });
+                Publish(new PushResourcesCmd { resources = new[] { new Resource(Resource.eType.WOOD, 2) } });
+                Assert.Single(s.Events("LevelGameWin"));
                 Assert.Empty(Host.Errors);
             }
         }

@@ -25,6 +25,10 @@ namespace Tests
                 s.Run("click 640 360", "wait 1");
                 Assert.StartsWith("show ui-lose-panel: inactive", s.Show("ui-lose-panel"));
                 Assert.Single(s.Events("LevelGameLose"));
+
+                // The next level's countdown starts with every medal lit.
+                s.Run("load level1", "wait 1");
+                Assert.DoesNotContain("disabled", s.Show("level-time-panel/bronze/lit"));
                 Assert.Empty(UnityEngine.Host.Errors);
             }
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Game.Classes;
 using Game.Classes.Pool;
@@ -113,7 +114,8 @@ namespace Tests
         public void Pool_ReusesReleasedInstances()
         {
             int made = 0;
-            var pool = new PoolManager<Item>(o => { made++; return new Item(); }, o => { });
+            var destroyed = new List<Item>();
+            var pool = new PoolManager<Item>(o => { made++; return new Item(); }, destroyed.Add);
             pool.Create(new Item());
             var a = pool.Fetch("item");
             var b = pool.Fetch("item");
@@ -122,6 +124,11 @@ namespace Tests
             var again = new[] { pool.Fetch("item"), pool.Fetch("item") };
             Assert.Equal(2, made);
             Assert.Equal(new[] { a, b }.OrderBy(i => i.GetHashCode()), again.OrderBy(i => i.GetHashCode()));
+
+            // The earlier one back while the later one is still out: clearing destroys each once.
+            pool.Release(again[0]);
+            pool.Clear();
+            Assert.Equal(new[] { a, b }.OrderBy(i => i.GetHashCode()), destroyed.OrderBy(i => i.GetHashCode()));
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Tests
     /// <summary>J28: level rules compiled from XML event keys and checked against events.</summary>
     public class LevelRulesTests
     {
-        const string SchemeXml = "<scheme><event key='tags' type='string[]'/><event key='count' type='int'/><event key='name' type='string'/><event key='done' type='bool'/></scheme>";
+        const string SchemeXml = "<scheme><event key='tags' type='string[]'/><event key='count' type='int'/><event key='name' type='string'/><event key='done' type='bool'/><event key='ids' type='int[]'/></scheme>";
 
         static Rule Compile(string conditions)
         {
@@ -18,9 +18,9 @@ namespace Tests
             return scheme.CompileRule(doc.SelectSingleNode("root/rule"), "rule");
         }
 
-        static object[] Event(string[] tags, int count, string name, bool done)
+        static object[] Event(string[] tags, int count, string name, bool done, int[] ids = null)
         {
-            return new object[] { tags, count, name, done };
+            return new object[] { tags, count, name, done, ids };
         }
 
         [Fact]
@@ -64,6 +64,10 @@ namespace Tests
             Assert.True(exact.CheckEvent(Event(new[] { "stone", "wood" }, 0, null, false)));
             Assert.False(exact.CheckEvent(Event(new[] { "wood" }, 0, null, false)));
             Assert.False(exact.CheckEvent(Event(new[] { "wood", "stone", "food" }, 0, null, false)));
+
+            var id = Compile("<event key='ids' value='3'/>");
+            Assert.True(id.CheckEvent(Event(null, 0, null, false, new[] { 1, 3 })));
+            Assert.False(id.CheckEvent(Event(null, 0, null, false, new[] { 1 })));
         }
 
         [Fact]

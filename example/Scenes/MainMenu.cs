@@ -59,7 +59,7 @@ namespace Example
             {
                 var slot = B.Image("profile" + i, list.transform, null, 0, 100 - 50 * i, 300, 40).gameObject;
                 slot.AddComponent<Outline>();
-                B.Text("Text", slot.transform, string.Empty, 0, 0, 280, 30).raycastTarget = false;
+                B.Text("Text", slot.transform, string.Empty, 0, 0, 280, 30);
             }
             w.listTransform = list.transform;
             w.createProfileButton = Labelled(w.transform, "create", -180, -130, w.OnCreate);

@@ -484,9 +484,8 @@ namespace Game
 			e.to = target.GetGameObject();
 			Publish(e);
 
-			// Unlike CheckPathForTarget, a null result is not guarded here; this is reached only
-			// after a failed path check.
-			return e.result.GetBlockerObject();
+			// As in CheckPathForTarget, a null result counts as no path, and so has no barrier.
+			return e.result != null ? e.result.GetBlockerObject() : null;
 		}
 
         public Game.Classes.Path.Path GetPathToTarget(ITaskTarget target)
@@ -571,13 +570,13 @@ namespace Game
 				}
 			}
 
-			// These two fallbacks accept any object under the point, not only the target.
-			if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(target.GetPosition()))
+			// The target's position and its task marker position count the same way.
+			if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(target.GetPosition()) == t)
 			{
 				return true;
 			}
 
-			if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(target.GetTaskMarkerPosition()))
+			if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(target.GetTaskMarkerPosition()) == t)
 			{
 				return true;
 			}

@@ -67,13 +67,13 @@ namespace Game.Classes
 			worker.isOnLadder = true;
 			worker.miscShadow.enabled = false;
 
-			// weight starts at MinValue, so this comparison is never true and layer 0 is always
-			// used.
+			// The layer of highest weight, the last one on a tie, as in GetSkinIndex: the
+			// worker's current skin.
 			int currentLayer = 0;
 			float weight = float.MinValue;
 			for (int n = 0; n < worker.mover.animator.layerCount; ++n)
 			{
-				if (weight > worker.mover.animator.GetLayerWeight(n))
+				if (weight <= worker.mover.animator.GetLayerWeight(n))
 				{
 					weight = worker.mover.animator.GetLayerWeight(n);
 					currentLayer = n;

@@ -197,10 +197,10 @@ namespace Game.Classes
                 sendEventTimeout = 0;
                 if (fsm != null && state == eState.PRODUCING)
                 {
-                    if (tapCount != 0)
+                    if (tapCount == 0)
                     {
-                        // Sent at most about once a second, and only while the building is both
-                        // producing and frozen.
+                        // Sent at most about once a second, and only while the building is
+                        // producing and not frozen.
                         fsm.SendEvent("CAN_PRODUCE");
                     }
                 }

@@ -601,6 +601,7 @@ namespace Game.Classes
                                 text = TR._(repairText)
                     });
             }
+            isNeedShowRepairText = false;
 
             // This runs after the object may have been deactivated. Deactivated objects are not
             // expected to be under the mouse.

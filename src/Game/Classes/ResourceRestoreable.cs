@@ -131,12 +131,11 @@ namespace Game.Classes
         public override void OnUpdate()
         {
             base.OnUpdate();
-            if (timeout > 0)
+            if (state == eState.RESTORE)
             {
                 timeout -= Time.deltaTime;
-                // Reaching exactly 0 skips this branch and leaves the object stuck in RESTORE,
-                // because the outer check then fails.
-                if (timeout < 0)
+                // Reaching exactly 0, or a restoreTime of 0, ends the regrowth too.
+                if (timeout <= 0)
                 {
 
                     Publish(new HideSimplebarCmd() { target = this });

@@ -559,8 +559,9 @@ namespace Game.Classes
 	        if (animator == null)
 	            animator = GetComponent<Animator>();
 
-			// Only raises the given layer to weight 1. Other layers keep their weights, and
-			// GetSkinIndex picks the highest one.
+			// Lowers the current skin's layer and raises the given one to weight 1, so
+			// GetSkinIndex, which picks the highest, reports the given skin.
+			animator.SetLayerWeight(GetSkinIndex(), 0);
 			animator.SetLayerWeight(idx, 1);
 		}
 

@@ -101,8 +101,8 @@ namespace Game.Components
         }
 
         /// <summary>
-        /// Returns the slot index, or -1. Only the topmost raycast hit counts, so a hit on a slot's
-        /// child such as its Text is not found in slots and returns -1.
+        /// Returns the slot index, or -1. Only the topmost raycast hit counts; a hit on a slot's
+        /// child such as its Text counts for that slot.
         /// </summary>
         public int GetSlotIndexUnderCursor()
         {
@@ -113,7 +113,7 @@ namespace Game.Components
             EventSystem.current.RaycastAll(ped, result);
             if(result.Count > 0)
             {
-                return Array.IndexOf(slots, result[0].gameObject.transform); 
+                return Array.FindIndex(slots, slot => result[0].gameObject.transform.IsChildOf(slot)); 
             }
             return -1;
         }

@@ -113,7 +113,7 @@ namespace Game.Services
                         success = false;
                 }
                 else
-                if (!Object.Equals(obj, m_Values[i]))
+                if (obj is Array ? Array.IndexOf((Array)obj, m_Values[i]) < 0 : !Object.Equals(obj, m_Values[i]))
                 {
                     success = false;
                 }
@@ -217,8 +217,8 @@ namespace Game.Services
 
                 object value = null;
 
-                // Array types take one element value, so "int[]" with "3" yields 3. A malformed
-                // value throws from Convert.ChangeType.
+                // Array types take one element value, so "int[]" with "3" yields 3, which must be in
+                // the event's array. A malformed value throws from Convert.ChangeType.
                 if (m_Types[ind].IsArray)
                     value = Convert.ChangeType(val, m_Types[ind].GetElementType());
                 else

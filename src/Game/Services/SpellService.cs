@@ -146,9 +146,9 @@ namespace Game.Services
                     
                     string[] spell = baffs[itemIndex].Split(new char[] {':'}, StringSplitOptions.RemoveEmptyEntries);
                     float timeout = 0;
-                    // The number after ':' is the points cost; if it fails to parse, the cost is 0
-                    // and the spell becomes ready at once.
-                    Single.TryParse(spell[1], out timeout);
+                    // The number after ':' is the points cost; if it is missing or fails to parse,
+                    // the cost is 0 and the spell becomes ready at once.
+                    Single.TryParse(spell.Length > 1 ? spell[1] : null, out timeout);
                     currentSpells.Add(new sSpellData()
                     {
                         spellType = (eSpellType)Enum.Parse(typeof(eSpellType), spell[0].ToUpper()),
@@ -351,8 +351,8 @@ namespace Game.Services
         }
 
         /// <summary>
-        /// Each ready spell starts in turn; because each start spends points, later ready flags may
-        /// no longer match the remaining points.
+        /// Each ready spell starts in turn while the points left still pay for it, since each start
+        /// spends points.
         /// </summary>
         public void TryUseAnySpell()
         {
@@ -360,7 +360,7 @@ namespace Game.Services
             {
                 for (int i = 0; i < currentSpells.Count; i++)
                 {
-                    if (currentSpells[i].isReady)
+                    if (currentSpells[i].isReady && Points >= currentSpells[i].points)
                     {
                         StartSpell(currentSpells[i].spellType);
                     }

@@ -90,6 +90,12 @@ namespace UnityEngine
             return Find(name);
         }
 
+        /// <summary>True for the transform itself and for any transform below it.</summary>
+        public bool IsChildOf(Transform parent)
+        {
+            return this == parent || (parentTransform != null && parentTransform.IsChildOf(parent));
+        }
+
         public int GetSiblingIndex()
         {
             return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);

@@ -86,9 +86,9 @@ namespace Assets.Game.Classes
 			{
 				corners[i].z = 1;
 			}
-			// The distance between corners 1 and 3 is the bar's diagonal, which Lerp scales by the
+			// The distance between corners 0 and 3 is the bar's width, which Lerp scales by the
 			// fill amount to find the current fill edge.
-			float distance = Vector2.Distance(corners[1], corners[3]);
+			float distance = Vector2.Distance(corners[0], corners[3]);
 			float w = Mathf.Lerp(0, distance, image.fillAmount);
 			// Aims at the vertical middle of the bar at the current fill edge. For example, a bar
 			// from x 0 to 10 at half fill gives an x of 5.

@@ -41,12 +41,10 @@ namespace Game.Classes.Goals
 		public override void OnEvent(string ev, params object[] data)
 		{
 			base.OnEvent(ev, data);
-			// The guid array is searched as objects, so a guid is matched by value against the
-			// string in data[0].
-			if (this.ev == ev.ToLower() && data.Length > 0 && data[0] is string && Array.IndexOf<object>(this.guids, data[0]) > -1)
+			// Only a guid still pending counts, so a repeated event for the same guid changes
+			// nothing.
+			if (this.ev == ev.ToLower() && data.Length > 0 && data[0] is string && this.dGuids.IndexOf(data[0] as string) > -1)
 			{
-				// A repeated event for the same guid lowers count again, even though dGuids no
-				// longer holds it.
 				this.count--;
 				this.dGuids.Remove(data[0] as string);
 			}

@@ -46,12 +46,13 @@ namespace Game.Classes.Pool
         }
 
         /// <summary>
-        /// Places the instance in the top loaned slot, so releases need not come in fetch order.
+        /// Swaps the instance with the top loaned slot, so releases need not come in fetch order.
         /// Releasing more times than fetching drives the index below zero and throws.
         /// </summary>
         public void Release(T instance)
         {
             instance.OnPoolRelease();
+            container[Array.IndexOf(container, instance)] = container[currentIndex - 1];
             container[currentIndex - 1] = instance;
             currentIndex--;
         }
