@@ -161,10 +161,10 @@ namespace Game.Services
 
             for (int index = 0; index < list.Count; index++)
             {
-                var port = XmlExtensions.GetStringAttribute(list[index], "key", string.Empty);
+                var key = XmlExtensions.GetStringAttribute(list[index], "key", string.Empty);
                 var type = XmlExtensions.GetStringAttribute(list[index], "type", string.Empty);
 
-                m_Names[index] = port;
+                m_Names[index] = key;
 
                 switch (type)
                 {
@@ -200,7 +200,7 @@ namespace Game.Services
         {
             XmlNodeList list = node.SelectNodes("event");
 
-            int[] indicies = new int[list.Count];
+            int[] indexes = new int[list.Count];
             object[] values = new object[list.Count];
             bool[] invertFlags = new bool[list.Count];
             string[] comparsionTypes = new string[list.Count];
@@ -213,24 +213,24 @@ namespace Game.Services
                 var compType = XmlExtensions.GetStringAttribute(list[i], "comparsionType", string.Empty);
 
                 // An unknown key gives -1, and the type lookup below throws.
-                int ind = Array.IndexOf(m_Names, key);
+                int index = Array.IndexOf(m_Names, key);
 
                 object value = null;
 
                 // Array types take one element value, so "int[]" with "3" yields 3, which must be in
                 // the event's array. A malformed value throws from Convert.ChangeType.
-                if (m_Types[ind].IsArray)
-                    value = Convert.ChangeType(val, m_Types[ind].GetElementType());
+                if (m_Types[index].IsArray)
+                    value = Convert.ChangeType(val, m_Types[index].GetElementType());
                 else
-                    value = Convert.ChangeType(val, m_Types[ind]);
+                    value = Convert.ChangeType(val, m_Types[index]);
 
-                indicies[i] = ind;
+                indexes[i] = index;
                 values[i] = value;
                 invertFlags[i] = invert;
                 comparsionTypes[i] = compType;
             }
 
-            return new Rule(indicies, values, invertFlags, comparsionTypes, ruleName);
+            return new Rule(indexes, values, invertFlags, comparsionTypes, ruleName);
         }
     }
 }
