@@ -145,15 +145,15 @@ namespace Game.Services
                     }
                     
                     string[] spell = baffs[itemIndex].Split(new char[] {':'}, StringSplitOptions.RemoveEmptyEntries);
-                    float timeout = 0;
+                    float cost = 0;
                     // The number after ':' is the points cost; if it is missing or fails to parse,
                     // the cost is 0 and the spell becomes ready at once.
-                    Single.TryParse(spell.Length > 1 ? spell[1] : null, out timeout);
+                    Single.TryParse(spell.Length > 1 ? spell[1] : null, out cost);
                     currentSpells.Add(new sSpellData()
                     {
                         spellType = (eSpellType)Enum.Parse(typeof(eSpellType), spell[0].ToUpper()),
                         isReady = false,
-                        points = timeout,
+                        points = cost,
                     });
                     
                     Publish(new UISpellSloDisableEvent { index = itemIndex, isActive = true });
@@ -221,10 +221,10 @@ namespace Game.Services
                 runningSpells[i].timeout -= Time.deltaTime;
                 if (runningSpells[i].timeout < 0)
                 {
-                    var value = runningSpells[i].spellType;
+                    var spellType = runningSpells[i].spellType;
 
                     runningSpells.RemoveAt(i);
-                    Publish(new OnSpellStoppedEvent() { spellType = value });
+                    Publish(new OnSpellStoppedEvent() { spellType = spellType });
                     break;
                 }
             }
