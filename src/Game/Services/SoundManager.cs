@@ -149,13 +149,13 @@ namespace Game.Services
 
             // The keys are copied because changing dictionary values while enumerating Keys is not
             // allowed.
-            List<AudioPoolable> arr = new List<AudioPoolable>(timeouts.Keys);
-            for (int i = 0; i < arr.Count; i++)
+            List<AudioPoolable> timedSounds = new List<AudioPoolable>(timeouts.Keys);
+            for (int i = 0; i < timedSounds.Count; i++)
             {
-                timeouts[arr[i]] -= Time.deltaTime;
-                if (timeouts[arr[i]] < 0)
+                timeouts[timedSounds[i]] -= Time.deltaTime;
+                if (timeouts[timedSounds[i]] < 0)
                 {
-                    arr[i].GetSource().Stop();
+                    timedSounds[i].GetSource().Stop();
                 }
             }
 
