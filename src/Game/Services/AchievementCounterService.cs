@@ -54,17 +54,17 @@ namespace Game.Services
         {
             base.Setup();
             currentProfile = UserProfileManager.GetInstance().GetCurrentProfile(false);
-            IniDataAcessor t = ConfigDatabase.instance.GetTable("achievements");
+            IniDataAcessor table = ConfigDatabase.instance.GetTable("achievements");
 
-            foreach (var name in t.GetSectionNames())
+            foreach (var name in table.GetSectionNames())
             {
                 sAchievement achievement = new sAchievement()
                 {
                     name = name,
-                    ev = t.GetString(name, "event", string.Empty),
-                    maxCount = t.GetInt(name, "count", 0),
-                    icon = t.GetString(name, "icon", string.Empty),
-                    currentCount = currentProfile == null ? 0 : currentProfile.GetCounter(t.GetString(name, "event", string.Empty))
+                    ev = table.GetString(name, "event", string.Empty),
+                    maxCount = table.GetInt(name, "count", 0),
+                    icon = table.GetString(name, "icon", string.Empty),
+                    currentCount = currentProfile == null ? 0 : currentProfile.GetCounter(table.GetString(name, "event", string.Empty))
                 };
 
                 if (!achievements.ContainsKey(achievement.ev))
