@@ -52,34 +52,34 @@ namespace Game.Services
 			this.OnEvent<SceneLoaderEvent>().Where(x => x.SceneRoot is GameScene && x.State == SceneState.Unloaded).Subscribe(x => workers.Clear());
 		}
 
-		private IEnumerable<WorkerEntity> GetWorkers(WorkerEntity.eWorkerType t)
+		private IEnumerable<WorkerEntity> GetWorkers(WorkerEntity.eWorkerType workerType)
 		{
-			return workers.Where(x => x != null && x.workerType == t);
+			return workers.Where(x => x != null && x.workerType == workerType);
 		}
 
-		public WorkerEntity GetFreeWorker(WorkerEntity.eWorkerType t)
+		public WorkerEntity GetFreeWorker(WorkerEntity.eWorkerType workerType)
 		{
-			return GetWorkers(t).FirstOrDefault(x => x.IsFree());
+			return GetWorkers(workerType).FirstOrDefault(x => x.IsFree());
 		}
 
-		public bool IsHaveFreeWorker(WorkerEntity.eWorkerType t)
+		public bool IsHaveFreeWorker(WorkerEntity.eWorkerType workerType)
 		{
-			return GetFreeWorker(t) != null;
+			return GetFreeWorker(workerType) != null;
 		}
 
-		public WorkerEntity GetWorker(WorkerEntity.eWorkerType t)
+		public WorkerEntity GetWorker(WorkerEntity.eWorkerType workerType)
 		{
-			return GetWorkers(t).FirstOrDefault();
+			return GetWorkers(workerType).FirstOrDefault();
 		}
 
-		public bool IsHaveWorker(WorkerEntity.eWorkerType t)
+		public bool IsHaveWorker(WorkerEntity.eWorkerType workerType)
 		{
-			return GetWorker(t) != null;
+			return GetWorker(workerType) != null;
 		}
 
-		public bool IsHaveWorkers(WorkerEntity.eWorkerType t, int count)
+		public bool IsHaveWorkers(WorkerEntity.eWorkerType workerType, int count)
 		{
-			return GetWorkers(t).Count() >= count;
+			return GetWorkers(workerType).Count() >= count;
 		}
 
 		public WorkerEntity[] GetWorkersForTask(Task task)
