@@ -88,9 +88,9 @@ namespace Game.Services
             uFrameKernel.Instance.Publish(new LevelGameWin());
         }
 
-        internal void RemoveRoof(GameObject value, SpriteRenderer renderer, float waitTimeout, float timeout)
+        internal void RemoveRoof(GameObject go, SpriteRenderer renderer, float waitTimeout, float timeout)
         {
-            StartCoroutine(this._RemoveRoof(value, renderer, waitTimeout, timeout));
+            StartCoroutine(this._RemoveRoof(go, renderer, waitTimeout, timeout));
         }
 
         /// <summary>
