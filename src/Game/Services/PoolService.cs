@@ -51,7 +51,7 @@ namespace Game.Services
 
 		private Entity PopulateFunction(Entity original)
 		{
-			var root = Instantiate(original.gameObject) as GameObject;
+			var root = Instantiate(original.gameObject);
 			root.name = original.name;
 			root.transform.SetParent(original.transform.parent != null ? original.transform.parent : transform);
 			// Awake runs now, so the copy is set up before it is first released.

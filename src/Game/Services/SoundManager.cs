@@ -183,7 +183,7 @@ namespace Game.Services
 
         private AudioPoolable PopulateFunction(AudioPoolable original)
         {
-            var root = Instantiate(original.gameObject) as GameObject;
+            var root = Instantiate(original.gameObject);
             root.name = original.name;
             // Clones go under the template's parent, or else under a child of this object with the
             // same name as the template.
