@@ -156,21 +156,21 @@ namespace Game.Services
 
         public void InitializeUserInterface()
         {
-            progress = panelTransform.transform.FindChild("fill").GetComponent<Image>();
-            bronzeMedal = panelTransform.transform.FindChild("bronze");
-            silverMedal = panelTransform.transform.FindChild("silver");
-            goldMedal = panelTransform.transform.FindChild("gold");
+            progress = panelTransform.FindChild("fill").GetComponent<Image>();
+            bronzeMedal = panelTransform.FindChild("bronze");
+            silverMedal = panelTransform.FindChild("silver");
+            goldMedal = panelTransform.FindChild("gold");
             state = eState.INITIALIZED;
         }
 
         public void Run()
         {
-            timeoutMax = (settingsService.levelConfig.GetFloat("time", 100f));
+            timeoutMax = settingsService.levelConfig.GetFloat("time", 100f);
             // Converts "seconds allowed" into a remaining-time threshold. With time 100 and
             // goldtime 90, gold is kept while more than 10 s remain. Silver has the same default
             // of 90, so it matches gold unless configured.
-            timeoutGold = timeoutMax - (settingsService.levelConfig.GetFloat("goldtime", 90f));
-            timeoutSilver = timeoutMax - (settingsService.levelConfig.GetFloat("silvertime", 90f));
+            timeoutGold = timeoutMax - settingsService.levelConfig.GetFloat("goldtime", 90f);
+            timeoutSilver = timeoutMax - settingsService.levelConfig.GetFloat("silvertime", 90f);
             // Bronze is kept while any time remains.
             timeoutBronze = 0;
             timeoutCurrent = timeoutMax;
@@ -319,7 +319,7 @@ namespace Game.Services
 
                     // Relax mode counts down with no medals, fill or lose event, and can go
                     // negative.
-                    if (levelRuleController.GetGameMode() == global::Game.Classes.eGameMode.RELAX)
+                    if (levelRuleController.GetGameMode() == eGameMode.RELAX)
                     {
                         timeoutCurrent -= Time.deltaTime;
                         return;
