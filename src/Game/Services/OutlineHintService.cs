@@ -82,7 +82,7 @@ namespace Game.Services
         /// </summary>
         private void Show(IOutlineHintable target)
         {
-            if (target.GetHintType() == global::Game.Services.eHintType.NONE)
+            if (target.GetHintType() == eHintType.NONE)
             {
                 return;
             }
