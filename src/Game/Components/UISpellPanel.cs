@@ -110,7 +110,7 @@ namespace Game.Components
                 {
                     // On stop, the fill reflects whether the spell can be used again: full when
                     // ready, empty when unavailable. Either way the slot's effects stop.
-                    if (slots[i].spellType == x.spellType && spellService.IsAvalible(x.spellType))
+                    if (slots[i].spellType == x.spellType && spellService.IsAvailable(x.spellType))
                     {
                         slots[i].SetState(UISpellSlot.eState.AVAILABLE);
                         slots[i].active.fillAmount = 1f;
@@ -118,7 +118,7 @@ namespace Game.Components
                         stopFx.owner = slots[i];
                         Publish(stopFx);
                     }
-                    else if (slots[i].spellType == x.spellType && !spellService.IsAvalible(x.spellType))
+                    else if (slots[i].spellType == x.spellType && !spellService.IsAvailable(x.spellType))
                     {
                         slots[i].SetState(UISpellSlot.eState.UNAVAILABLE);
                         slots[i].active.fillAmount = 0f;

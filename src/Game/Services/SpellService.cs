@@ -102,9 +102,9 @@ namespace Game.Services
                     StartSpell(x.spellType);
             });
             OnEvent<SceneLoaderEvent>().Where(x => x.State == SceneState.Loaded && x.SceneRoot is GameScene).Subscribe(x => InitLevelBaffs());
-            OnEvent<PushPointsEvent>().Subscribe(mEvent =>
+            OnEvent<PushPointsEvent>().Subscribe(x =>
             {
-                Points += mEvent.points;
+                Points += x.points;
             });
             
             _points = 0;
@@ -334,7 +334,7 @@ namespace Game.Services
             return -1;
         }
 
-        public bool IsAvalible(eSpellType spellType)
+        public bool IsAvailable(eSpellType spellType)
         {
             if (currentSpells == null || currentSpells.Count == 0 || currentSpells.All(x => x.spellType != spellType))
             {
