@@ -47,7 +47,7 @@ namespace Assets.Game.Services
         /// gates Update.
         /// </summary>
         private bool enabled;
-        private bool isFirstStartHasBeen;
+        private bool hasStartedOnce;
         private bool snowStormRunning;
         private String stormType;
         private String stormFx;
@@ -71,7 +71,7 @@ namespace Assets.Game.Services
 
 		private void InitConfigValues()
 		{
-            isFirstStartHasBeen = false;
+            hasStartedOnce = false;
             snowStormRunning = false;
             timeout = 0.0f;
             currentTimeRestart = 0.0f;
@@ -92,7 +92,7 @@ namespace Assets.Game.Services
                 timeout += Time.deltaTime;
                 if (snowStormRunning == false)
 				{
-                    if (isFirstStartHasBeen == false)
+                    if (hasStartedOnce == false)
 					{
                         if (timeout >= firstStartTime)
 						{
@@ -123,7 +123,7 @@ namespace Assets.Game.Services
 		{
             timeout = 0.0f;
             snowStormRunning = true;
-            isFirstStartHasBeen = true;
+            hasStartedOnce = true;
 
 			// The effect runs for the storm duration, while the start event is sent two seconds
 			// later.
