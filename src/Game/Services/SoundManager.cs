@@ -83,8 +83,7 @@ namespace Game.Services
             if (musicTrack == null)
             {
                 musicTrack = poolManager.Fetch(original.name);
-                AudioSource source = musicTrack.GetSource();
-                source.outputAudioMixerGroup = musicMixer;
+                musicTrack.GetSource().outputAudioMixerGroup = musicMixer;
             }
             else if (!tracks.Any(track => this.tracks.Contains(track)))
             {
