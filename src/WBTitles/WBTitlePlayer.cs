@@ -18,28 +18,28 @@ namespace WBTitles {
 		public void Awake() {
 			var fileName = "data/translations/{lang}/titles.txt";
 			var filePath = PathUtils.GetPath(fileName.Replace ("{lang}",TranslationsDataBase.CheckIfLangAvailable(Application.systemLanguage)));
-			var lns = System.IO.File.ReadAllLines(filePath,System.Text.Encoding.UTF8);
+			var lines = System.IO.File.ReadAllLines(filePath,System.Text.Encoding.UTF8);
 		
-			foreach (var line in lns) {
-				var lin = line.Trim ();
-				if (!string.IsNullOrEmpty (lin)) {
+			foreach (var line in lines) {
+				var trimmed = line.Trim ();
+				if (!string.IsNullOrEmpty (trimmed)) {
 					// A line with no colon becomes a role with an empty names column; any text
 					// after a second colon is dropped.
-					var prt = lin.Split (':');
-					if (prt.Length == 1) {
-						prt = new string[] { prt [0], string.Empty };
+					var parts = trimmed.Split (':');
+					if (parts.Length == 1) {
+						parts = new string[] { parts [0], string.Empty };
 					}
-					prt [0] = prt [0].Trim ();
-					prt [1] = prt [1].Trim ();
-					var lin1 = GameObject.Instantiate (blockSource);
-					lin1.transform.GetComponent<RectTransform> ().SetParent (blockSource.transform.parent.GetComponent<RectTransform> ());
-					lin1.transform.FindChild ("left").GetComponent<Text> ().text = prt [0];
+					parts [0] = parts [0].Trim ();
+					parts [1] = parts [1].Trim ();
+					var row = GameObject.Instantiate (blockSource);
+					row.transform.GetComponent<RectTransform> ().SetParent (blockSource.transform.parent.GetComponent<RectTransform> ());
+					row.transform.FindChild ("left").GetComponent<Text> ().text = parts [0];
 					// "Music: A, B" puts A and B on separate lines in the right column.
-					var rgTxt = prt [1].Split (',');
-					for (int i = 0; i < rgTxt.Length; i++) {
-						rgTxt [i] = rgTxt [i].Trim ();
+					var names = parts [1].Split (',');
+					for (int i = 0; i < names.Length; i++) {
+						names [i] = names [i].Trim ();
 					}
-					lin1.transform.FindChild ("right").GetComponent<Text> ().text = string.Join ("\n", rgTxt); 
+					row.transform.FindChild ("right").GetComponent<Text> ().text = string.Join ("\n", names); 
 				}
 			}
 			// The template row is hidden so only the rows built from the file remain visible.
