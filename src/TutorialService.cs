@@ -161,18 +161,18 @@ public class TutorialService :uFrame.Kernel.SystemServiceMonoBehavior
 		}
 	}
 
-    public IEnumerator _Show(Image image1)
+    public IEnumerator _Show(Image image)
     {
-        CanvasGroup canvasGroup = image1.GetComponent<CanvasGroup>();
-        image1.enabled = true;
-        float timeout = 0;
+        CanvasGroup canvasGroup = image.GetComponent<CanvasGroup>();
+        image.enabled = true;
+        float alpha = 0;
         // Alpha climbs from 0 at twice the unscaled frame time (the lock has stopped the game
         // clock), so a fade takes about half a second. It always starts from 0, even if already
         // partly visible.
         while (canvasGroup.alpha < 1)
         {
-            timeout = Mathf.Clamp01(timeout + Time.unscaledDeltaTime * 2);
-            canvasGroup.alpha = timeout;
+            alpha = Mathf.Clamp01(alpha + Time.unscaledDeltaTime * 2);
+            canvasGroup.alpha = alpha;
             yield return new WaitForEndOfFrame();
         }
 
@@ -180,22 +180,22 @@ public class TutorialService :uFrame.Kernel.SystemServiceMonoBehavior
         mCoroutine = null;
     }
 
-    public IEnumerator _Hide(Image image1)
+    public IEnumerator _Hide(Image image)
     {
-        CanvasGroup canvasGroup = image1.GetComponent<CanvasGroup>();
+        CanvasGroup canvasGroup = image.GetComponent<CanvasGroup>();
 
-        float timeout = 1;
+        float alpha = 1;
         while (canvasGroup.alpha > 0)
         {
-            timeout = Mathf.Clamp01(timeout - Time.deltaTime * 2);
-            canvasGroup.alpha = timeout;
+            alpha = Mathf.Clamp01(alpha - Time.deltaTime * 2);
+            canvasGroup.alpha = alpha;
 
             yield return new WaitForEndOfFrame();
         }
 
         // The image is disabled only after alpha reaches 0, so the enabled checks in Update stay
         // true until the fade ends.
-        image1.enabled = false;
+        image.enabled = false;
     }
 
     public static void HideBlackScreen()
@@ -206,7 +206,6 @@ public class TutorialService :uFrame.Kernel.SystemServiceMonoBehavior
             // Only sets a target; the screen itself fades towards it. Does nothing if no black
             // screen exists.
             screen.TargetAlpha = 0f;
-            return;
         }
     }
 
@@ -216,7 +215,6 @@ public class TutorialService :uFrame.Kernel.SystemServiceMonoBehavior
         if (screen != null)
         {
             screen.TargetAlpha = 1f;
-            return;
         }
     }
 }
