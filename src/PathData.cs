@@ -195,8 +195,7 @@ public class PathData : MonoBehaviour
         // Throws when the list is empty; a one-point route becomes an empty path.
         path.RemoveAt(0);
 
-        Game.Classes.Path.Path result;
-        result = new Game.Classes.Path.Path()
+        Game.Classes.Path.Path result = new Game.Classes.Path.Path()
         {
             points = path.ToArray() 
         };
@@ -212,21 +211,21 @@ public class PathData : MonoBehaviour
     private void BuildPath(PathPoint from, PathPoint current, System.Collections.Generic.List<PathPoint> path)
     {
         path.Add(current);
-        int value = current.searchWeight;
-        PathPoint pathPoint = null;
+        int lowestWeight = current.searchWeight;
+        PathPoint next = null;
         for (int i = 0; i < current.links.Length; i++)
         {
             // Neighbours still at -1 count as lower, so a point that the flood never reached can
             // be picked.
-            if (current.links[i].searchWeight < value)
+            if (current.links[i].searchWeight < lowestWeight)
             {
-                value = current.links[i].searchWeight;
-                pathPoint = current.links[i];
+                lowestWeight = current.links[i].searchWeight;
+                next = current.links[i];
             }
         }
-        if (pathPoint != null)
+        if (next != null)
         {
-            BuildPath(from, pathPoint, path);
+            BuildPath(from, next, path);
         }
     }
 
@@ -243,11 +242,11 @@ public class PathData : MonoBehaviour
             // rounded distance. For example, a neighbour 3.6 units away with one object link adds
             // 1 + 10000 + 4 = 10005. This keeps routes from passing through object points unless
             // nothing else connects.
-            int num = weight + 1 + point.links[i].objectLinks.Length*10000 + Mathf.RoundToInt(Vector3.Distance(point.links[i].transform.position, point.transform.position));
+            int newWeight = weight + 1 + point.links[i].objectLinks.Length*10000 + Mathf.RoundToInt(Vector3.Distance(point.links[i].transform.position, point.transform.position));
             
-            if (point.links[i].searchWeight == -1 || point.links[i].searchWeight > num)
+            if (point.links[i].searchWeight == -1 || point.links[i].searchWeight > newWeight)
             {
-                FillRecursive(point.links[i], num);
+                FillRecursive(point.links[i], newWeight);
             }
         }
     }
