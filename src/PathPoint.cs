@@ -78,41 +78,41 @@ public class PathPoint : MonoBehaviour
     /// <summary>
     /// Objects linked here add a heavy cost to routes that pass through this point.
     /// </summary>
-    public void CreateObjectLink(GameObject point)
+    public void CreateObjectLink(GameObject target)
     {
-        if (Array.IndexOf(objectLinks, point) < 0)
+        if (Array.IndexOf(objectLinks, target) < 0)
         {
             Array.Resize(ref objectLinks, objectLinks.Length + 1);
-            objectLinks[objectLinks.Length - 1] = point;
+            objectLinks[objectLinks.Length - 1] = target;
         }
     }
 
-    public void RemoveObjectLink(GameObject point)
+    public void RemoveObjectLink(GameObject target)
     {
-        objectLinks = objectLinks.Where(p => p != point).ToArray();
+        objectLinks = objectLinks.Where(p => p != target).ToArray();
     }
 
-    public void CreateObjectWeakLink(GameObject point)
+    public void CreateObjectWeakLink(GameObject target)
     {
-        if (Array.IndexOf(objectWeakLinks, point) < 0)
+        if (Array.IndexOf(objectWeakLinks, target) < 0)
         {
             Array.Resize(ref objectWeakLinks, objectWeakLinks.Length + 1);
-            objectWeakLinks[objectWeakLinks.Length - 1] = point;
+            objectWeakLinks[objectWeakLinks.Length - 1] = target;
         }
     }
 
-    public void RemoveObjectWeakLink(GameObject point)
+    public void RemoveObjectWeakLink(GameObject target)
     {
-        objectWeakLinks = objectWeakLinks.Where(p => p != point).ToArray();
+        objectWeakLinks = objectWeakLinks.Where(p => p != target).ToArray();
     }
 
-    public bool HaveObjectWeakLink(GameObject point)
+    public bool HaveObjectWeakLink(GameObject target)
     {
-        return Array.IndexOf(objectWeakLinks, point) > -1;
+        return Array.IndexOf(objectWeakLinks, target) > -1;
     }
 
-    public bool HaveObjectLink(GameObject point)
+    public bool HaveObjectLink(GameObject target)
     {
-        return Array.IndexOf(objectLinks, point) > -1;
+        return Array.IndexOf(objectLinks, target) > -1;
     }
 }
