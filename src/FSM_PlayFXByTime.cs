@@ -34,18 +34,18 @@ public class FSM_PlayFXByTime : FsmStateAction
         timeLeft -= Time.deltaTime;
         if (timeLeft < 0)
         {
-            Vector3 p;
+            Vector3 position;
 
             // A zero vector means "use the entity position", so the world origin cannot be chosen
             // as a spot.
-            if (fxPosition.Value.sqrMagnitude > 0) p = fxPosition.Value;
-            else p = entity.transform.position;
+            if (fxPosition.Value.sqrMagnitude > 0) position = fxPosition.Value;
+            else position = entity.transform.position;
 
             entity.Publish(new PlayFXCmd()
             {
                 owner = entity,
                 fxName = fxName.Value,
-                position = p
+                position = position
             });
 
             Finish();

@@ -32,13 +32,13 @@ public class FSM_PlaySound : FsmStateAction
         timeLeft -= Time.deltaTime;
         if (timeLeft < 0)
         {
-            Vector3 p;
+            Vector3 position;
 
-            if (soundPosition.Value.sqrMagnitude > 0) p = soundPosition.Value;
-            else p = entity.transform.position;
+            if (soundPosition.Value.sqrMagnitude > 0) position = soundPosition.Value;
+            else position = entity.transform.position;
 
-            // Played at p: soundPosition when set, else go's position.
-            Game.Services.SoundManager.GetInstance().PlaySound(p,
+            // Played at position: soundPosition when set, else go's position.
+            Game.Services.SoundManager.GetInstance().PlaySound(position,
                 soundName.Value, false, -1f);
 
             Finish();

@@ -12,16 +12,16 @@ public class ImageLocalizer : MonoBehaviour {
 		// available language falls back to the English image unless it is Russian.
 		if (TranslationsDataBase.CheckIfLangAvailable (Application.systemLanguage) == "en")
 				return;
-		var component = GetComponent<Image>();
+		var image = GetComponent<Image>();
 		switch (Application.systemLanguage) {
 		case SystemLanguage.Russian:
-			component.sprite = RuImage;
+			image.sprite = RuImage;
 			break;
 		case SystemLanguage.English:
-			component.sprite = EnImage;
+			image.sprite = EnImage;
 			break;
 		default:
-			component.sprite = EnImage;
+			image.sprite = EnImage;
 			break;
 		}	
 	}
