@@ -61,13 +61,12 @@ namespace Game.Classes.Goals
 		{
 			if (this.highlighted != null)
 			{
-				GameObject[] array = this.highlighted;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < this.highlighted.Length; i++)
 				{
-					GameObject gameObject = array[i];
-					if (gameObject != null)
+					GameObject target = this.highlighted[i];
+					if (target != null)
 					{
-						gameObject.SendMessage("PunchHighlight", SendMessageOptions.DontRequireReceiver);
+						target.SendMessage("PunchHighlight", SendMessageOptions.DontRequireReceiver);
 					}
 				}
 			}
@@ -85,14 +84,13 @@ namespace Game.Classes.Goals
 		public virtual void OnHighlightStart()
 		{
 			this.highlighted = this.GetTargets();
-			GameObject[] array = this.highlighted;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < this.highlighted.Length; i++)
 			{
-				GameObject gameObject = array[i];
+				GameObject target = this.highlighted[i];
 				// Targets returned by GetTargets must not be null, since this loop does not check
 				// for it.
-				gameObject.SendMessage("SetHighlightAdditionalValue", 0.2f, SendMessageOptions.DontRequireReceiver);
-				gameObject.SendMessage("PunchHighlight", SendMessageOptions.DontRequireReceiver);
+				target.SendMessage("SetHighlightAdditionalValue", 0.2f, SendMessageOptions.DontRequireReceiver);
+				target.SendMessage("PunchHighlight", SendMessageOptions.DontRequireReceiver);
 			}
 		}
 
@@ -100,15 +98,14 @@ namespace Game.Classes.Goals
 		{
 			if (this.highlighted != null)
 			{
-				GameObject[] array = this.highlighted;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < this.highlighted.Length; i++)
 				{
-					GameObject gameObject = array[i];
-					if (gameObject != null)
+					GameObject target = this.highlighted[i];
+					if (target != null)
 					{
 						// Resets the extra highlight set in OnHighlightStart and drops the list,
 						// so a second stop does nothing.
-						gameObject.SendMessage("SetHighlightAdditionalValue", 0f, SendMessageOptions.DontRequireReceiver);
+						target.SendMessage("SetHighlightAdditionalValue", 0f, SendMessageOptions.DontRequireReceiver);
 					}
 				}
 				this.highlighted = null;
