@@ -21,24 +21,23 @@ namespace Game.Classes.Goals
 		{
 			// Complete once the stored amount reaches the target; for example, 12 held against 10
 			// counts as done.
-			int count = uFrameKernel.Container.Resolve<ResourceManager>(null, false, new object[0]).GetCount(this.resource.Type);
+			int count = uFrameKernel.Container.Resolve<ResourceManager>().GetCount(this.resource.Type);
 			return count >= this.resource.Count;
 		}
 
 		public override string GetDescription()
 		{
-			int num = uFrameKernel.Container.Resolve<ResourceManager>(null, false, new object[0]).GetCount(this.resource.Type);
+			int count = uFrameKernel.Container.Resolve<ResourceManager>().GetCount(this.resource.Type);
 			// Shown progress is capped at the target, so 12 of 10 reads as 10 of 10.
-			if (num > this.resource.Count)
+			if (count > this.resource.Count)
 			{
-				num = this.resource.Count;
+				count = this.resource.Count;
 			}
-			string newValue = this.header;
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("current", num.ToString());
-			dictionary.Add("target", this.resource.Count.ToString());
+			Dictionary<string, string> values = new Dictionary<string, string>();
+			values.Add("current", count.ToString());
+			values.Add("target", this.resource.Count.ToString());
 			// The header is a template that fills in {current} and {target}.
-			return Template._(newValue, dictionary);
+			return Template._(this.header, values);
 		}
 
 		/// <summary>
@@ -46,20 +45,20 @@ namespace Game.Classes.Goals
 		/// </summary>
 		public override GameObject[] GetTargets()
 		{
-			List<GameObject> list = new List<GameObject>();
-			ResourceMapEntity[] array = UnityEngine.Object.FindObjectsOfType<ResourceMapEntity>();
-			for (int i = 0; i < array.Length; i++)
+			List<GameObject> targets = new List<GameObject>();
+			ResourceMapEntity[] entities = UnityEngine.Object.FindObjectsOfType<ResourceMapEntity>();
+			for (int i = 0; i < entities.Length; i++)
 			{
-				ResourceMapEntity resourceMapEntity = array[i];
+				ResourceMapEntity resourceMapEntity = entities[i];
 				if (resourceMapEntity.CanProduce(new Resource[]
 				{
 					this.resource
 				}))
 				{
-					list.Add(resourceMapEntity.gameObject);
+					targets.Add(resourceMapEntity.gameObject);
 				}
 			}
-			return list.ToArray();
+			return targets.ToArray();
 		}
 	}
 }

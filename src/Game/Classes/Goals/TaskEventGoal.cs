@@ -47,19 +47,19 @@ namespace Game.Classes.Goals
 
 		public override GameObject[] GetTargets()
 		{
-			ResourceMapEntity[] array = UnityEngine.Object.FindObjectsOfType<ResourceMapEntity>();
-			List<GameObject> list = new List<GameObject>();
-			for (int i = 0; i < array.Length; i++)
+			ResourceMapEntity[] entities = UnityEngine.Object.FindObjectsOfType<ResourceMapEntity>();
+			List<GameObject> targets = new List<GameObject>();
+			for (int i = 0; i < entities.Length; i++)
 			{
-				ResourceMapEntity resourceMapEntity = array[i];
+				ResourceMapEntity resourceMapEntity = entities[i];
 				// An empty guid matches nothing on its own, but entities listed in attention are
 				// highlighted as well.
 				if ((resourceMapEntity.guid == this.guid && !string.IsNullOrEmpty(this.guid)) || Array.IndexOf<string>(this.attention, resourceMapEntity.guid) > -1)
 				{
-					list.Add(resourceMapEntity.gameObject);
+					targets.Add(resourceMapEntity.gameObject);
 				}
 			}
-			return list.ToArray();
+			return targets.ToArray();
 		}
 	}
 }

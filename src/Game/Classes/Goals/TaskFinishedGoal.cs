@@ -9,7 +9,7 @@ namespace Game.Classes.Goals
 	{
 		private string[] guids;
 
-		private List<string> dGuids;
+		private List<string> pendingGuids;
 
 		private int count;
 
@@ -24,7 +24,7 @@ namespace Game.Classes.Goals
 			// complete at once.
 			this.count = this.guids.Length;
 			this.ev = accessor.GetString("event", string.Empty);
-			this.dGuids = new List<string>(this.guids);
+			this.pendingGuids = new List<string>(this.guids);
 			this.attention = accessor.GetStringArray("attention");
 		}
 
@@ -43,31 +43,31 @@ namespace Game.Classes.Goals
 			base.OnEvent(ev, data);
 			// Only a guid still pending counts, so a repeated event for the same guid changes
 			// nothing.
-			if (this.ev == ev.ToLower() && data.Length > 0 && data[0] is string && this.dGuids.IndexOf(data[0] as string) > -1)
+			if (this.ev == ev.ToLower() && data.Length > 0 && data[0] is string && this.pendingGuids.IndexOf(data[0] as string) > -1)
 			{
 				this.count--;
-				this.dGuids.Remove(data[0] as string);
+				this.pendingGuids.Remove(data[0] as string);
 			}
 		}
 
 		public override GameObject[] GetTargets()
 		{
-			ResourceMapEntity[] array = UnityEngine.Object.FindObjectsOfType<ResourceMapEntity>();
-			List<GameObject> list = new List<GameObject>();
-			for (int i = 0; i < array.Length; i++)
+			ResourceMapEntity[] entities = UnityEngine.Object.FindObjectsOfType<ResourceMapEntity>();
+			List<GameObject> targets = new List<GameObject>();
+			for (int i = 0; i < entities.Length; i++)
 			{
-				ResourceMapEntity resourceMapEntity = array[i];
+				ResourceMapEntity resourceMapEntity = entities[i];
 				// Highlights the guids still pending; an entity listed in attention is added once
 				// for each pending guid.
-				for (int j = 0; j < this.dGuids.Count; j++)
+				for (int j = 0; j < this.pendingGuids.Count; j++)
 				{
-					if (resourceMapEntity.guid == this.dGuids[j] || Array.IndexOf<string>(this.attention, resourceMapEntity.guid) > -1)
+					if (resourceMapEntity.guid == this.pendingGuids[j] || Array.IndexOf<string>(this.attention, resourceMapEntity.guid) > -1)
 					{
-						list.Add(resourceMapEntity.gameObject);
+						targets.Add(resourceMapEntity.gameObject);
 					}
 				}
 			}
-			return list.ToArray();
+			return targets.ToArray();
 		}
 	}
 }
