@@ -20,17 +20,17 @@ namespace Game
                 // Without assigned settings, fresh defaults are built on every read.
                 if (!(_SettingsObject is GameSceneSettings))
                 {
-                    var result = 0;
+                    var levelNumber = 0;
                     // "level12" gives 12. A name that does not parse leaves 0, because TryParse
                     // writes 0 on failure.
-                    int.TryParse(Application.loadedLevelName.Replace("level", string.Empty), out result);
+                    int.TryParse(Application.loadedLevelName.Replace("level", string.Empty), out levelNumber);
 
                     if (overrideLevelNumber > -1)
-                        result = overrideLevelNumber;
+                        levelNumber = overrideLevelNumber;
 
                     return new GameSceneSettings()
                     {
-                        levelNumber = result,
+                        levelNumber = levelNumber,
                         gameMode = UserProfileManager.GetInstance().GetCurrentProfile(true).GetGameMode()
                     };
                 }
