@@ -19,7 +19,7 @@ namespace Game {
 		public float speed = 2;	
 
 		protected CharacterEntity character;
-		protected AudioSource soundClip;		
+		protected AudioSource footstepSource;		
 		protected bool isPaused = false;
 		protected Queue<MoverTarget> targetQueue = new Queue<MoverTarget>();
 
@@ -29,7 +29,7 @@ namespace Game {
 			animator = GetComponentInChildren<Animator>();
 			character = GetComponentInChildren<CharacterEntity>();
 			
-			soundClip = GetComponent<AudioSource>();
+			footstepSource = GetComponent<AudioSource>();
 		}
 		
 		public void CompletePathPoint(PathPoint p)
@@ -42,9 +42,9 @@ namespace Game {
 
 			if(IsHaveTarget() && !isPaused) {
 
-				if(soundClip != null) {
-					if(!soundClip.isPlaying) {
-						soundClip.Play();
+				if(footstepSource != null) {
+					if(!footstepSource.isPlaying) {
+						footstepSource.Play();
 					}
 				}
 				
@@ -66,9 +66,9 @@ namespace Game {
 
 			} else {
 
-				if(soundClip != null) {
-					if(soundClip.isPlaying) {
-						soundClip.Stop();
+				if(footstepSource != null) {
+					if(footstepSource.isPlaying) {
+						footstepSource.Stop();
 					}
 				}
 				
@@ -165,12 +165,12 @@ namespace Game {
 		/// Paths requested from one object to another are answered synchronously by the published
 		/// event; every walk point is queued after any targets already waiting.
 		/// </summary>
-		public virtual void MoveTo(GameObject gameObject, int slotIdx = 0)
+		public virtual void MoveTo(GameObject target, int slotIdx = 0)
 		{
             
 			speed = character.GetCurrentSpeed();
 
-            var pathRequest = new PathAdvancedRequestEvent {from = this.gameObject, to = gameObject, slot = slotIdx};
+            var pathRequest = new PathAdvancedRequestEvent {from = this.gameObject, to = target, slot = slotIdx};
             Publish(pathRequest);
 
 			if(pathRequest.result.IsValid()) {
@@ -228,9 +228,9 @@ namespace Game {
 			return false;
 		}
 		
-		public virtual void TogglePause(bool flag)
+		public virtual void TogglePause(bool paused)
 		{
-			isPaused = flag;
+			isPaused = paused;
 		}
 
 		/// <summary>
