@@ -289,7 +289,7 @@ namespace Game
 			// hint or sound.
 			if (levelRuleController.GetGameMode() == eGameMode.SUPERHARD)
 			{
-				if (!CheckAvalibleWorkers(taskTarget))
+				if (!CheckAvailableWorkers(taskTarget))
 				{
 					return false;
 				}
@@ -443,7 +443,7 @@ namespace Game
 			return workerManager.IsHaveWorkers(target.GetWorkerType(), target.GetWorkerCount()) && workerManager.GetWorker(target.GetWorkerType()).GetSkinIndex() == 1;
 		}
 
-		public bool CheckAvalibleWorkers(ITaskTarget target)
+		public bool CheckAvailableWorkers(ITaskTarget target)
 		{
 			return workerManager.IsHaveFreeWorker(target.GetWorkerType());
 		}
@@ -556,27 +556,27 @@ namespace Game
 
 		public bool IsClickable(ITaskTarget target)
 		{
-			GameObject t = target.GetGameObject();
+			GameObject targetObject = target.GetGameObject();
 
-			Collider2D[] colliders = t.GetComponentsInChildren<Collider2D>();
+			Collider2D[] colliders = targetObject.GetComponentsInChildren<Collider2D>();
 
 			for (int i = 0; i < colliders.Length; i++)
 			{
 				// A hit counts only if the object found under a collider's centre is the target
 				// itself, so overlapping objects can hide it.
-				if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(colliders[i].bounds.center) == t)
+				if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(colliders[i].bounds.center) == targetObject)
 				{
 					return true;
 				}
 			}
 
 			// The target's position and its task marker position count the same way.
-			if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(target.GetPosition()) == t)
+			if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(target.GetPosition()) == targetObject)
 			{
 				return true;
 			}
 
-			if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(target.GetTaskMarkerPosition()) == t)
+			if (uFrameKernel.Container.Resolve<InputService>().GetObjectUnder(target.GetTaskMarkerPosition()) == targetObject)
 			{
 				return true;
 			}
