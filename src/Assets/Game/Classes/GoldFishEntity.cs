@@ -19,9 +19,9 @@ namespace Assets.Game.Classes
 		/// timeout.
 		/// </summary>
 		private float inactiveTimeout = float.MaxValue;
-		private float minHiddentime;
-		private float maxHiddentime;
-		private float visibletime;
+		private float minHiddenTime;
+		private float maxHiddenTime;
+		private float visibleTime;
 		private float points;
 
 		public GameObject openState;
@@ -41,9 +41,9 @@ namespace Assets.Game.Classes
 		public override void LoadConfig()
 		{
 			base.LoadConfig();
-			minHiddentime = this.config.GetFloat("minhiddentime", 0.0f);
-			maxHiddentime = this.config.GetFloat("maxhiddentime", 0.0f);
-			visibletime = this.config.GetFloat("visibletime", 0.0f);
+			minHiddenTime = this.config.GetFloat("minhiddentime", 0.0f);
+			maxHiddenTime = this.config.GetFloat("maxhiddentime", 0.0f);
+			visibleTime = this.config.GetFloat("visibletime", 0.0f);
 			points = this.config.GetFloat("points", 0.0f);
 			// Picks the first hidden period and shows the closed state as soon as config is read.
 			HideGoldFish();
@@ -89,20 +89,19 @@ namespace Assets.Game.Classes
 			// The distance between corners 0 and 3 is the bar's width, which Lerp scales by the
 			// fill amount to find the current fill edge.
 			float distance = Vector2.Distance(corners[0], corners[3]);
-			float w = Mathf.Lerp(0, distance, image.fillAmount);
+			float filledWidth = Mathf.Lerp(0, distance, image.fillAmount);
 			// Aims at the vertical middle of the bar at the current fill edge. For example, a bar
 			// from x 0 to 10 at half fill gives an x of 5.
-			Vector3 mpos = new Vector3(corners[0].x + w, (corners[0].y + corners[1].y) / 2, 0);
-			Vector3 position = mpos;
+			Vector3 position = new Vector3(corners[0].x + filledWidth, (corners[0].y + corners[1].y) / 2, 0);
 			Vector3 beginPosition = this.trail.transform.position;
 			bool moving = true;
-			float timeout = 0;
+			float elapsed = 0;
 			while (moving)
 			{
-				timeout += Time.deltaTime;
+				elapsed += Time.deltaTime;
 				// Lerp time grows by one per second of frames, so the flight takes about one
 				// second.
-				trail.transform.position = Vector3.Lerp(beginPosition, position, timeout);
+				trail.transform.position = Vector3.Lerp(beginPosition, position, elapsed);
 				yield return null;
 				// Checked after a frame has passed so the final position is seen; the threshold
 				// 0.05 is a squared distance, about 0.22 units.
@@ -132,7 +131,7 @@ namespace Assets.Game.Classes
 			// Timing and input only run while no input frame is open, so the fish's timers pause
 			// under menus and windows. Before the kernel has registered the input service there is
 			// no frame either.
-			if (uFrameKernel.Container.Resolve<InputService>(null, false, new object[0])?.GetCurrentFrame() == null) 
+			if (uFrameKernel.Container.Resolve<InputService>()?.GetCurrentFrame() == null) 
 			{
 				base.Update();
 				if (!uFrameKernel.IsKernelLoaded)
@@ -144,7 +143,7 @@ namespace Assets.Game.Classes
 				{		
 					// The timer is reset on each show and hide, so it measures time spent in the
 					// current state.
-					if (this.visibletime <= this.timer)
+					if (this.visibleTime <= this.timer)
 					{
 						HideGoldFish();
 					}
@@ -168,7 +167,7 @@ namespace Assets.Game.Classes
 			this.timer = 0.0f;
 			// The hidden time is drawn again each time the fish hides, somewhere between the min
 			// and max values from config.
-			this.inactiveTimeout = UnityEngine.Random.Range(minHiddentime, maxHiddentime);
+			this.inactiveTimeout = UnityEngine.Random.Range(minHiddenTime, maxHiddenTime);
 			this.openState.SetActive(false);
 			this.closeState.SetActive(true);
 			this.isActive = false;
