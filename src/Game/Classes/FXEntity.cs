@@ -24,8 +24,7 @@ namespace Game.Classes
 			this.emissionModules = new ParticleSystem.EmissionModule[this.pSystems.Length];
 			for (int i = 0; i < this.pSystems.Length; i++)
 			{
-				ref ParticleSystem.EmissionModule ptr = ref this.emissionModules[i];
-				ptr = this.pSystems[i].emission;
+				this.emissionModules[i] = this.pSystems[i].emission;
 			}
 		}
 

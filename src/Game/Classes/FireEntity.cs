@@ -9,25 +9,20 @@ namespace Game.Classes
 			// input is turned into a hint instead.
 			if (base.IsWorkAvailable())
 			{
-				GameObject gameObject = GameObject.FindGameObjectWithTag("Well");
+				GameObject well = GameObject.FindGameObjectWithTag("Well");
 				// Without any Well in the scene the normal input runs, so levels without wells are
 				// not blocked.
-				if (gameObject == null || gameObject.GetComponent<ResourceRepairable>().level > 0)
+				if (well == null || well.GetComponent<ResourceRepairable>().level > 0)
 				{
 					base.OnInputDown();
 				}
 				else
 				{
-					GameObject gameObject2 = gameObject;
-					if (gameObject2 != null)
+					if (well != null)
 					{
 						// Pulses the well so the player sees what must be built first.
-						gameObject2.SendMessage("PunchHighlight", SendMessageOptions.DontRequireReceiver);
-						iTween.PunchScale(gameObject2, iTween.Hash(new object[]
-						{
-							"amount",
-							Vector3.one * 0.1f
-						}));
+						well.SendMessage("PunchHighlight", SendMessageOptions.DontRequireReceiver);
+						iTween.PunchScale(well, iTween.Hash("amount", Vector3.one * 0.1f));
 					}
 					// A header-only hint in red, opened as if clicked, that names the missing
 					// requirement.
