@@ -20,7 +20,6 @@ namespace Game.Classes
 		public override void OnPathLoaded()
 		{
 			base.OnPathLoaded();
-			PathService pathService = uFrameKernel.Container.Resolve<PathService>(null, false, new object[0]);
 			RequestAnnouncedPointsCmd requestAnnouncedPointsCmd = new RequestAnnouncedPointsCmd
 			{
 				target = base.gameObject
@@ -58,7 +57,7 @@ namespace Game.Classes
 				// there by itself.
 				mover.TogglePause(true);
 				mover.SkipPoint();
-				base.StartCoroutine(this._MoveOnLadder(((Component)mover).GetComponent<WorkerEntity>(), this.GetOppositePoint(pathPoint)));
+				base.StartCoroutine(this._MoveOnLadder(mover.GetComponent<WorkerEntity>(), this.GetOppositePoint(pathPoint)));
 			}
 		}
 
@@ -83,7 +82,7 @@ namespace Game.Classes
 			// Animators without ladder states fall back to a timed wait and a teleport.
 			if (worker.mover.animator.HasState(currentLayer, Animator.StringToHash("LadderUp")) && worker.mover.animator.HasState(currentLayer, Animator.StringToHash("LadderDown")))
 			{
-				bool haveBug = worker.mover.animator.GetFloat("have_bag") > 0.01f;
+				bool haveBag = worker.mover.animator.GetFloat("have_bag") > 0.01f;
 
 				Vector3 direction = point.transform.position - worker.GetPosition();
 				direction.Normalize();
@@ -96,12 +95,12 @@ namespace Game.Classes
 				{
 					if (dot > 0)
 					{
-						if (haveBug) { worker.mover.animator.CrossFade("LadderBagUp", 0, currentLayer); }
+						if (haveBag) { worker.mover.animator.CrossFade("LadderBagUp", 0, currentLayer); }
 						else { worker.mover.animator.CrossFade("LadderUp", 0, currentLayer); }
 					}
 					else
 					{
-						if (haveBug) { worker.mover.animator.CrossFade("LadderBagDown", 0, currentLayer); }
+						if (haveBag) { worker.mover.animator.CrossFade("LadderBagDown", 0, currentLayer); }
 						else { worker.mover.animator.CrossFade("LadderDown", 0, currentLayer); }
 					}
 				}
@@ -109,12 +108,12 @@ namespace Game.Classes
 				{
 					if (dot > 0)
 					{
-						if (haveBug) { worker.mover.animator.CrossFade("LadderBagUpFlip", 0, currentLayer); }
+						if (haveBag) { worker.mover.animator.CrossFade("LadderBagUpFlip", 0, currentLayer); }
 						else { worker.mover.animator.CrossFade("LadderUpFlip", 0, currentLayer); }
 					}
 					else
 					{
-						if (haveBug) { worker.mover.animator.CrossFade("LadderBagDownFlip", 0, currentLayer); }
+						if (haveBag) { worker.mover.animator.CrossFade("LadderBagDownFlip", 0, currentLayer); }
 						else { worker.mover.animator.CrossFade("LadderDownFlip", 0, currentLayer); }
 					}
 				}
