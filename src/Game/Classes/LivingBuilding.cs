@@ -93,26 +93,25 @@ namespace Game.Classes
 				this.maxSlotValue = this.level;
 			}
 			this.RebuildIcons();
-			yield break;
 		}
 
 		private void CreateWorker(int i)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.workerPrefab, this.GetEntryPoint(0), Quaternion.identity) as GameObject;
+			GameObject workerObject = UnityEngine.Object.Instantiate(this.workerPrefab, this.GetEntryPoint(0), Quaternion.identity) as GameObject;
 			// Needs a scene object named "root".
-			gameObject.transform.parent = GameObject.Find("root").transform;
-			gameObject.GetComponent<WorkerEntity>().home = this;
+			workerObject.transform.parent = GameObject.Find("root").transform;
+			workerObject.GetComponent<WorkerEntity>().home = this;
 			// Every worker uses slot 0 and the house's first entry point; the index argument is
 			// not used.
-			gameObject.GetComponent<WorkerEntity>().homeSlot = 0;
+			workerObject.GetComponent<WorkerEntity>().homeSlot = 0;
 			RegisterWorkerCmd registerWorkerCmd = new RegisterWorkerCmd();
-			registerWorkerCmd.worker = gameObject.GetComponent<WorkerEntity>();
+			registerWorkerCmd.worker = workerObject.GetComponent<WorkerEntity>();
 			this.Publish(registerWorkerCmd);
-			gameObject.GetComponent<WorkerEntity>().EnterHome();
+			workerObject.GetComponent<WorkerEntity>().EnterHome();
 			// Registers and enters the home before loading config and skin, in that order.
-			gameObject.GetComponent<WorkerEntity>().LoadConfig();
-			gameObject.GetComponent<WorkerEntity>().SetSkinIndex(this.skinIdx);
-			this.allworkers.Add(gameObject.GetComponent<WorkerEntity>());
+			workerObject.GetComponent<WorkerEntity>().LoadConfig();
+			workerObject.GetComponent<WorkerEntity>().SetSkinIndex(this.skinIdx);
+			this.allworkers.Add(workerObject.GetComponent<WorkerEntity>());
 		}
 
 		public void DestroyWorker(WorkerEntity worker)
@@ -152,8 +151,8 @@ namespace Game.Classes
 			for (int i = 0; i < this.slots.Length; i++)
 			{
 				// The bonus spell shows one extra slot above the level.
-				int num = this.isAdditionalWorkerActive ? (this.level + 1) : this.level;
-				if (i < Mathf.Max(this.maxSlotValue, num))
+				int shownSlots = this.isAdditionalWorkerActive ? (this.level + 1) : this.level;
+				if (i < Mathf.Max(this.maxSlotValue, shownSlots))
 				{
 					this.slots[i].ToggleVisible(true);
 					// Shown slots are filled in order for the workers currently inside; the rest
@@ -177,9 +176,9 @@ namespace Game.Classes
 
 		public void SetSkin(int i)
 		{
-			foreach (WorkerEntity current in this.allworkers)
+			foreach (WorkerEntity worker in this.allworkers)
 			{
-				current.SetSkinIndex(i);
+				worker.SetSkinIndex(i);
 			}
 		}
 	}
