@@ -30,22 +30,22 @@ namespace Game.Classes
 			{
 			    if (BinarySerializer.CheckDeserialize(UserProfileManager.GetSaveDirectory() + "profiles.dat"))
 			    {
-			        string[] tmp = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + "profiles.dat") as string[];
+			        string[] names = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + "profiles.dat") as string[];
 
-			        if (tmp != null)
+			        if (names != null)
 			        {
-			            profiles = new UserProfile[tmp.Length];
-			            for (int i = 0; i < tmp.Length; i++)
+			            profiles = new UserProfile[names.Length];
+			            for (int i = 0; i < names.Length; i++)
 			            {
 			                // A name listed in profiles.dat whose own file fails the check is
 			                // rebuilt as a fresh profile, so its saved progress is not restored.
-			                if (BinarySerializer.CheckDeserialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(tmp[i]), "profile.dat")))
+			                if (BinarySerializer.CheckDeserialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(names[i]), "profile.dat")))
 			                {
-			                    profiles[i] = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(tmp[i]), "profile.dat")) as UserProfile;
+			                    profiles[i] = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(names[i]), "profile.dat")) as UserProfile;
 			                }
 			                else
 			                {
-			                    profiles[i] = new UserProfile(tmp[i]);
+			                    profiles[i] = new UserProfile(names[i]);
 			                }
 			            }
 			        }
@@ -201,12 +201,12 @@ namespace Game.Classes
 		{
 			if (File.Exists(UserProfileManager.GetSaveDirectory() + "profiles.dat"))
 			{
-				string[] tmp = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + "profiles.dat") as string[];
+				string[] names = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + "profiles.dat") as string[];
 
-				profiles = new UserProfile[tmp.Length];
-				for (int i = 0; i < tmp.Length; i++)
+				profiles = new UserProfile[names.Length];
+				for (int i = 0; i < names.Length; i++)
 				{
-					profiles[i] = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(tmp[i]), "profile.dat")) as UserProfile;
+					profiles[i] = BinarySerializer.Deserialize(UserProfileManager.GetSaveDirectory() + System.IO.Path.Combine(UserProfileManager.GetHash(names[i]), "profile.dat")) as UserProfile;
 				}
 			}
 		}
