@@ -98,17 +98,17 @@ namespace Game.Classes
 
         public virtual void InitializeStates()
         {
-            List<Transform> tmp = new List<Transform>();
+            List<Transform> children = new List<Transform>();
             for (int i = 0; i < transform.childCount; i++)
             {
                 Transform child = transform.GetChild(i);
-                tmp.Add(child);
+                children.Add(child);
                 // Every child starts hidden, so exactly one is shown after the SetState call that
                 // follows.
-                tmp[i].gameObject.SetActive(false);
+                children[i].gameObject.SetActive(false);
             }
 
-            stateTransforms = tmp.ToArray();
+            stateTransforms = children.ToArray();
         }
 
         public void ResetConfig()

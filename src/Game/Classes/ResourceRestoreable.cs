@@ -34,7 +34,7 @@ namespace Game.Classes
 
         bool started;
 
-        int index = 0;
+        int stageOneUpdates = 0;
 
 		public void SetStealing(bool isStealingNow)
 		{
@@ -59,15 +59,15 @@ namespace Game.Classes
 
         public virtual void InitializeStates()
         {
-            List<Transform> tmp = new List<Transform>();
+            List<Transform> children = new List<Transform>();
             for (int i = 0; i < transform.childCount; i++)
             {
                 Transform child = transform.GetChild(i);
-                tmp.Add(child);
-                tmp[i].gameObject.SetActive(false);
+                children.Add(child);
+                children[i].gameObject.SetActive(false);
             }
             Debug.Log("Initialize transform for object: " + name);
-            stateTransforms = tmp.ToArray();
+            stateTransforms = children.ToArray();
         }
 
         public virtual void SetState()
@@ -87,7 +87,7 @@ namespace Game.Classes
                     }); 
                     started = false;
                 }
-                index = 0;
+                stageOneUpdates = 0;
             }
             else
             {
@@ -95,23 +95,23 @@ namespace Game.Classes
                 {
                     Debug.LogError("Transforms is null for: " + name);
                 }
-                // s is the fraction of regrowth done. The zero guard stops division by zero when
+                // progress is the fraction of regrowth done. The zero guard stops division by zero when
                 // restoreTime is 0.
-                float s = Mathf.Clamp01(1 - timeout / (restoreTime > 0 ? restoreTime : 0.01f));
+                float progress = Mathf.Clamp01(1 - timeout / (restoreTime > 0 ? restoreTime : 0.01f));
                 // Maps progress onto children 0 to N-2, leaving the last child for READY. For
-                // example, with 5 children and s = 0.5 the index is round(3 × 0.5) = 2.
-                int idx = Mathf.RoundToInt((stateTransforms.Length - 2) * s);
+                // example, with 5 children and progress = 0.5 the index is round(3 × 0.5) = 2.
+                int idx = Mathf.RoundToInt((stateTransforms.Length - 2) * progress);
                 for (int i = 0; i < stateTransforms.Length; i++)
                 {
                     stateTransforms[i].gameObject.SetActive(i == idx);
                 }
                 if (idx == 1)
                 {
-                    index++;
+                    stageOneUpdates++;
                 }
                 // The restore effect starts only after more than 10 updates at stage 1, and then
                 // only once until READY stops it.
-                if ((!string.IsNullOrEmpty(onRestoreFXEffect)) && (!started) && idx == 1 && index > 10)
+                if ((!string.IsNullOrEmpty(onRestoreFXEffect)) && (!started) && idx == 1 && stageOneUpdates > 10)
                 {
                     Publish(new PlayFXCmd()
                     {
@@ -121,7 +121,7 @@ namespace Game.Classes
                         position = transform.position
                     });
                     started = true;
-                    index = 0;
+                    stageOneUpdates = 0;
 
                 }
 
