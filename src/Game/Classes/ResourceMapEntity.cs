@@ -133,17 +133,17 @@ namespace Game.Classes
                     var worldSprites = GetComponentsInChildren<SpriteRenderer>(true);
 
                     if (!x.enabled) {
-                        foreach (SpriteRenderer archWorldSprite in worldSprites) {
-                            if (archWorldSprite.sortingLayerName != "SpriteUI") {
-                                archWorldSprite.sortingLayerName = "Top";
+                        foreach (SpriteRenderer sprite in worldSprites) {
+                            if (sprite.sortingLayerName != "SpriteUI") {
+                                sprite.sortingLayerName = "Top";
                             }
                         }
                         this.HelperService.ShowArrow(this.guid, this);
                     }
                     else {
-                        foreach (SpriteRenderer archWorldSprite in worldSprites) {
-                            if (archWorldSprite.sortingLayerName != "SpriteUI") {
-                                archWorldSprite.sortingLayerName = "Default";
+                        foreach (SpriteRenderer sprite in worldSprites) {
+                            if (sprite.sortingLayerName != "SpriteUI") {
+                                sprite.sortingLayerName = "Default";
                             }
                         }
                         this.HelperService.HideArrow(this.guid);

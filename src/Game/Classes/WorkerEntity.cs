@@ -121,9 +121,7 @@ namespace Game.Classes
 			{
 				workerStatus = WorkerEntity.eWorkerStatus.BUSY;
 
-				MainBuilding building = UnityEngine.Object.FindObjectOfType<MainBuilding>();
-				
-				home = building;
+				home = UnityEngine.Object.FindObjectOfType<MainBuilding>();
 				homeSlot = 0;
 
 	            brain.PushTask(new CharacterTaskWaitForPath(home.gameObject));
