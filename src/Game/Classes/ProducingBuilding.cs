@@ -94,23 +94,23 @@ namespace Game.Classes
             {
                 if (mEvent.spellType == eSpellType.FAST_RESOURCES_OUTPUT)
                 {
-                    var publish = new PlayFXCmd();
-                    publish.fxName = "fx-resources-fast";
+                    var playFx = new PlayFXCmd();
+                    playFx.fxName = "fx-resources-fast";
                     // Falls back to half a unit above the building when no offset is set (squared
                     // length under 0.01).
-                    publish.position = transform.position + (fxSpellPisionon.sqrMagnitude < 0.01f ? Vector3.up / 2 : fxSpellPisionon);
-                    publish.owner = this;
-                    publish.timeout = 0;
-                    Publish(publish);
+                    playFx.position = transform.position + (fxSpellPisionon.sqrMagnitude < 0.01f ? Vector3.up / 2 : fxSpellPisionon);
+                    playFx.owner = this;
+                    playFx.timeout = 0;
+                    Publish(playFx);
                 }
             });
             this.OnEvent<OnSpellStoppedEvent>().Subscribe(mEvent =>
             {
                 if (mEvent.spellType == eSpellType.FAST_RESOURCES_OUTPUT)
                 {
-                    var publish = new StopFxCmd();
-                    publish.owner = this;
-                    Publish(publish);
+                    var stopFx = new StopFxCmd();
+                    stopFx.owner = this;
+                    Publish(stopFx);
                 }
             });
 
@@ -142,12 +142,12 @@ namespace Game.Classes
             {
                 var screenPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 2);
                 var position = Camera.main.ScreenToWorldPoint(screenPos);
-                var publish = new PlayFXCmd();
-                publish.fxName = "fx-ice-hit";
-                publish.owner = this;
-                publish.timeout = 0;
-                publish.position = position;
-                Publish(publish);
+                var iceHitFx = new PlayFXCmd();
+                iceHitFx.fxName = "fx-ice-hit";
+                iceHitFx.owner = this;
+                iceHitFx.timeout = 0;
+                iceHitFx.position = position;
+                Publish(iceHitFx);
                 tapCount -= 1;
                 Game.Services.SoundManager.GetInstance().PlaySound(position, "ice_crash");
                 if (tapCount == 0)
