@@ -55,7 +55,6 @@ namespace Game.Classes
 				this.renderer.color = new Color(1f, 1f, 1f, alpha);
 				yield return null;
 			}
-			yield break;
 		}
 	}
 }
