@@ -30,14 +30,14 @@ namespace Game.Components
         /// <summary>
         /// The two toggles mirror each other so exactly one mode is on.
         /// </summary>
-        private void OnChallengeValueChanged(bool arg0)
+        private void OnChallengeValueChanged(bool isOn)
         {
-            this.relaxedToggle.isOn = !arg0;
+            this.relaxedToggle.isOn = !isOn;
         }
 
-        private void OnRelaxedValueChanged(bool arg0)
+        private void OnRelaxedValueChanged(bool isOn)
         {
-            this.challengeToggle.isOn = !arg0;
+            this.challengeToggle.isOn = !isOn;
         }
 
         public override void Show()
