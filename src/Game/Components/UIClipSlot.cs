@@ -17,12 +17,12 @@ namespace Game.Components
 			disabled = transform.FindChild("disabled").gameObject;
 		}
 
-		public void ToggleVisible(bool flag)
+		public void ToggleVisible(bool visible)
 		{
-			gameObject.SetActive(flag);
+			gameObject.SetActive(visible);
 		}
 
-		public void ToggleEnabled(bool flag)
+		public void ToggleEnabled(bool isEnabled)
 		{
 
 			// Looks the children up again if ToggleEnabled runs before Awake.
@@ -33,8 +33,8 @@ namespace Game.Components
 
 			if(enabled != null && disabled != null) {
 
-				enabled.SetActive(flag);
-				disabled.SetActive(!flag);
+				enabled.SetActive(isEnabled);
+				disabled.SetActive(!isEnabled);
 				
 			} 
 		}
