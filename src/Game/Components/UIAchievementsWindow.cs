@@ -52,12 +52,12 @@ namespace Game.Components
 
         public override void Show()
         {
-            var currenProfile = UserProfileManager.GetInstance().GetCurrentProfile(true);
+            var currentProfile = UserProfileManager.GetInstance().GetCurrentProfile(true);
 
             // Get current values from profile
             foreach (var achievement in achievements)
             {
-                achievement.currentCount = currenProfile.GetCounter(achievement.ev);
+                achievement.currentCount = currentProfile.GetCounter(achievement.ev);
             }
 
             // Sort completed achievements at the top
@@ -70,7 +70,7 @@ namespace Game.Components
 
                 // Counts at or above the target are complete; incomplete rows and icons are
                 // greyed.
-                bool isKnown = achievements[i].currentCount >= achievements[i].maxCount;
+                bool isComplete = achievements[i].currentCount >= achievements[i].maxCount;
 
                 // Image
                 var image = childTransform.GetChild(0).GetComponent<Image>();
@@ -80,8 +80,8 @@ namespace Game.Components
                 var text = childTransform.GetChild(1).GetComponent<Text>();
 
                 var bg = childTransform.GetComponent<Image>();
-                bg.color = !isKnown ? Color.gray : Color.white;
-                image.color = !isKnown ? Color.gray : Color.white;
+                bg.color = !isComplete ? Color.gray : Color.white;
+                image.color = !isComplete ? Color.gray : Color.white;
 
                 text.text = TR._(achievements[i].name);
             }
