@@ -67,8 +67,7 @@ namespace Game.Components
                 min = "0" + min;
             while (sec.Length < 2)
                 sec = "0" + sec;
-            string formatTime = string.Format("{0}:{1}", min, sec);
-            return formatTime;
+            return string.Format("{0}:{1}", min, sec);
         }
 
         /// <summary>
@@ -86,11 +85,11 @@ namespace Game.Components
                 });
             }
 
-            int m_curLevel = uFrame.Kernel.uFrameKernel.Container.Resolve<LevelSettingsService>().currentLevel;
+            int currentLevel = uFrame.Kernel.uFrameKernel.Container.Resolve<LevelSettingsService>().currentLevel;
 
             Publish(new Services.AchievementCounterEvent()
             {
-                ev = String.Format("LEVEL_{0}_COMPLETE", m_curLevel),
+                ev = String.Format("LEVEL_{0}_COMPLETE", currentLevel),
                 count = 1
             });
 
@@ -136,12 +135,12 @@ namespace Game.Components
 
         IEnumerator _BlackFade()
         {
-            CanvasGroup group = transform.FindChild("black-panel").GetComponent<CanvasGroup>();
-            group.alpha = 0f;
+            CanvasGroup blackPanel = transform.FindChild("black-panel").GetComponent<CanvasGroup>();
+            blackPanel.alpha = 0f;
             // Fades the black panel in at 0.5 per second, so it takes about two seconds.
-            while (group.alpha < 1f)
+            while (blackPanel.alpha < 1f)
             {
-                group.alpha += Time.deltaTime * .5f;
+                blackPanel.alpha += Time.deltaTime * .5f;
                 yield return null;
             }
 
@@ -154,7 +153,7 @@ namespace Game.Components
         /// </summary>
         IEnumerator WinPanelShow(int starCount, int timePoints, int resourcePoints)
         {
-            int tSpeed = 10;
+            int pointsPerFrame = 10;
 
             // Stars and counts left from an earlier win in this run (Restart) are cleared first; a
             // count whose target is 0 then reads 0.
@@ -173,7 +172,7 @@ namespace Game.Components
             // the target.
             while (timePointsLocal != timePoints)
             {
-                timePointsLocal += tSpeed;
+                timePointsLocal += pointsPerFrame;
                 timePointsLocal = Mathf.Clamp(timePointsLocal, 0, timePoints);
                 this.bestTimeText.text = timePointsLocal.ToString();
                 yield return new WaitForEndOfFrame();
@@ -184,7 +183,7 @@ namespace Game.Components
             int resourcePointsLocal = 0;
             while (resourcePointsLocal != resourcePoints)
             {
-                resourcePointsLocal += tSpeed;
+                resourcePointsLocal += pointsPerFrame;
                 resourcePointsLocal = Mathf.Clamp(resourcePointsLocal, 0, resourcePoints);
                 this.bestResourcesText.text = resourcePointsLocal.ToString();
                 yield return new WaitForEndOfFrame();
@@ -195,7 +194,7 @@ namespace Game.Components
             int allPointsLocal = 0;
             while (allPointsLocal != resourcePoints + timePoints)
             {
-                allPointsLocal += tSpeed;
+                allPointsLocal += pointsPerFrame;
                 allPointsLocal = Mathf.Clamp(allPointsLocal, 0, resourcePoints + timePoints);
                 this.allPointsText.text = allPointsLocal.ToString();
                 yield return new WaitForEndOfFrame();
