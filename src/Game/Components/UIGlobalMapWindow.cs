@@ -169,10 +169,10 @@ namespace Game.Components
         {
             
             var profile = UserProfileManager.GetInstance().GetCurrentProfile();
-            var newAvaibleLevel = profile.GetStorageInt(profile.MODE_PREFIX("latest_level"));
+            var latestLevel = profile.GetStorageInt(profile.MODE_PREFIX("latest_level"));
             for (var i = 0; i < buttons.Length; i++)
             {
-                if (buttons[i].levelNum == newAvaibleLevel)
+                if (buttons[i].levelNum == latestLevel)
                 {
                     if (i < buttons.Length - 1)
                     {
@@ -193,28 +193,28 @@ namespace Game.Components
         public void Start()
         {
             var profile = UserProfileManager.GetInstance().GetCurrentProfile();
-            var newAvaibleLevel = profile.GetStorageInt(profile.MODE_PREFIX("latest_level"));
-            Debug.Log("Autoselect level: " + newAvaibleLevel);
+            var latestLevel = profile.GetStorageInt(profile.MODE_PREFIX("latest_level"));
+            Debug.Log("Autoselect level: " + latestLevel);
             var newElementPosition = Vector3.zero;
             // Indexes by level number, so the stored latest_level must be a valid index.
-            this.Select(buttons[newAvaibleLevel]);
+            this.Select(buttons[latestLevel]);
             // When the next level is still locked, or the latest is the last button, the road is
             // started one level earlier so it ends on the latest level.
-            if (newAvaibleLevel + 1 >= buttons.Length || !buttons[newAvaibleLevel+1].isAvalible)
-                newAvaibleLevel--;
-            if (newAvaibleLevel < buttons.Length - 1)
+            if (latestLevel + 1 >= buttons.Length || !buttons[latestLevel+1].isAvalible)
+                latestLevel--;
+            if (latestLevel < buttons.Length - 1)
             {
-                newElementPosition = buttons[newAvaibleLevel + 1].GetComponent<RectTransform>().localPosition;
+                newElementPosition = buttons[latestLevel + 1].GetComponent<RectTransform>().localPosition;
             }
             else
             {
-                newElementPosition = buttons[newAvaibleLevel].GetComponent<RectTransform>().localPosition;
+                newElementPosition = buttons[latestLevel].GetComponent<RectTransform>().localPosition;
             }
 
             // Maps the target button's local x onto the scroll range on a fixed 4096-unit scale;
             // example: x 2048 gives 0.5.
             scrollRect.horizontalNormalizedPosition = Mathf.Clamp01(newElementPosition.x / 4096f);
-            this.CreateRoadAnimation(newAvaibleLevel);
+            this.CreateRoadAnimation(latestLevel);
         }
 
         public void Play()
@@ -259,12 +259,12 @@ namespace Game.Components
                 return;
             }
             // Pointer x in viewport units, 0 at the left edge and 1 at the right edge.
-            var thislickPosition = Camera.main.ScreenToViewportPoint(Input.mousePosition).x;
+            var pointerX = Camera.main.ScreenToViewportPoint(Input.mousePosition).x;
 
             // Scales depth into the band to 0..1; example: pointer at 0.05 gives 0.5. The value is
             // used as both arrow alpha and scroll speed.
-            var leftVal = Mathf.Clamp((border_c - thislickPosition), 0f, border_c) * 10;
-            var rightVal = Mathf.Clamp((thislickPosition - 0.90f), 0f, border_c) * 10;
+            var leftVal = Mathf.Clamp((border_c - pointerX), 0f, border_c) * 10;
+            var rightVal = Mathf.Clamp((pointerX - 0.90f), 0f, border_c) * 10;
             // Eases toward the new value quickly when it falls (rate 100) and slowly when it rises
             // (rate 2), so arrows fade in gently and vanish at once.
             leftVal = Mathf.Lerp(oldLeftValue, leftVal, Time.deltaTime * ((leftVal < oldLeftValue) ? 100 : 2));
