@@ -51,7 +51,7 @@ namespace Game.Components
         /// <summary>
         /// Normal text colour; red marks a shortfall.
         /// </summary>
-        readonly Color mColor = new Color().RGB(36,9,1);
+        readonly Color normalColor = new Color().RGB(36,9,1);
 
         public ResourceManager resourceManager
         {
@@ -89,7 +89,7 @@ namespace Game.Components
             slot.gameObject.SetActive(true);
             slot.SetText("1");
             slot.SetIcon("Icons/SimpleResources/" + workerType.ToString().ToLower());
-            slot.SetTextColor(mColor);
+            slot.SetTextColor(normalColor);
             if (!workerManager.IsHaveWorker(workerType))
             {
                 slot.SetTextColor(Color.red);
@@ -145,13 +145,13 @@ namespace Game.Components
                         slots[i].gameObject.SetActive(true);
                         slots[i].SetText(resources[i].Count.ToString());
                         slots[i].SetIcon("Icons/SimpleResources/" + resources[i].Type.ToString().ToLower());
-                        slots[i].SetTextColor(mColor);
+                        slots[i].SetTextColor(normalColor);
                         if (checkResources)
                         {
 
                             // A negative count is also shown as unaffordable.
-                            var isCant = (resourceManager.GetCount(resources[i].Type) < resources[i].Count || resources[i].Count < 0);
-                            if (isCant)
+                            var cantAfford = (resourceManager.GetCount(resources[i].Type) < resources[i].Count || resources[i].Count < 0);
+                            if (cantAfford)
                                 slots[i].SetTextColor(Color.red);
                         }
                     }
@@ -173,12 +173,12 @@ namespace Game.Components
                         slots[i].gameObject.SetActive(true);
                         slots[i].SetText(resources[i-1].Count.ToString());
                         slots[i].SetIcon("Icons/SimpleResources/" + resources[i-1].Type.ToString().ToLower());
-                        slots[i].SetTextColor(mColor);
+                        slots[i].SetTextColor(normalColor);
                         if (checkResources)
                         {
 
-                            var isCant = (resourceManager.GetCount(resources[i - 1].Type) < resources[i - 1].Count || resources[i - 1].Count < 0);
-                            if (isCant)
+                            var cantAfford = (resourceManager.GetCount(resources[i - 1].Type) < resources[i - 1].Count || resources[i - 1].Count < 0);
+                            if (cantAfford)
                                 slots[i].SetTextColor(Color.red);
                         }
                     }
