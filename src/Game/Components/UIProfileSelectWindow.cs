@@ -69,14 +69,13 @@ namespace Game.Components
             removeProfileButton.interactable = pm.profiles.Length > 1;
         }
 
-        private static Action ws;
         public void UpdateSelection()
         {
             for (int i = 0; i < slots.Length; i++)
             {
                 if (slots[i].gameObject.activeSelf)
                 {
-                    slots[i].GetComponentInChildren<UnityEngine.UI.Outline>(true).enabled = (selectedIndex == i); ;
+                    slots[i].GetComponentInChildren<UnityEngine.UI.Outline>(true).enabled = (selectedIndex == i);
                     // Selected text uses the same amber color at full alpha. Others use 0.4 alpha.
                     slots[i].GetComponentInChildren<Text>(true).color = (selectedIndex != i) ? new Color(1f,194f/255f, 0,0.4f) : new Color(1f, 194f/255f, 0, 1f);
                 }
@@ -107,10 +106,10 @@ namespace Game.Components
         public int GetSlotIndexUnderCursor()
         {
             
-            PointerEventData ped = new PointerEventData(EventSystem.current);
-            ped.position = Input.mousePosition;
+            PointerEventData pointerData = new PointerEventData(EventSystem.current);
+            pointerData.position = Input.mousePosition;
             List<RaycastResult> result = new List<RaycastResult>();
-            EventSystem.current.RaycastAll(ped, result);
+            EventSystem.current.RaycastAll(pointerData, result);
             if(result.Count > 0)
             {
                 return Array.FindIndex(slots, slot => result[0].gameObject.transform.IsChildOf(slot)); 
