@@ -94,12 +94,12 @@ namespace Game.Components
                         playFX.position = slots[i].transform.GetChild(0).position;
                         playFX.timeout = 0f;
                         Publish(playFX);
-                        Services.PlayFXCmd playFX2 = new Services.PlayFXCmd();
-                        playFX2.fxName = "fx-icon-loop";
-                        playFX2.owner = slots[i];
-                        playFX2.position = slots[i].transform.GetChild(0).position;
-                        playFX2.timeout = 0f;
-                        Publish(playFX2);
+                        Services.PlayFXCmd playLoopFX = new Services.PlayFXCmd();
+                        playLoopFX.fxName = "fx-icon-loop";
+                        playLoopFX.owner = slots[i];
+                        playLoopFX.position = slots[i].transform.GetChild(0).position;
+                        playLoopFX.timeout = 0f;
+                        Publish(playLoopFX);
                     }
                 }
             });
