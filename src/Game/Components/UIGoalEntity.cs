@@ -17,7 +17,7 @@ namespace Game.Components
         /// <summary>
         /// Drives the repeated OnHighlightTick calls while the row is highlighted.
         /// </summary>
-        Timer cTimer = new Timer(1, -1);
+        Timer highlightTimer = new Timer(1, -1);
         private Text header;
         private Image normal;
         private Image check;
@@ -66,7 +66,7 @@ namespace Game.Components
             this.rectTransform.localScale = Vector3.one;
             if (isHighlight)
             {
-                if (cTimer.Tick())
+                if (highlightTimer.Tick())
                     goal.OnHighlightTick();
             }
         }
