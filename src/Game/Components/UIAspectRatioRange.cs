@@ -30,7 +30,7 @@ namespace Game.Components
 				cachedWidth = Screen.width;
 				cachedHeight = Screen.height;
 
-				fitter.aspectRatio = Mathf.Clamp ((float)cachedWidth / (float)cachedHeight, min, max);
+				fitter.aspectRatio = Mathf.Clamp ((float)cachedWidth / cachedHeight, min, max);
 			}
 		}
 
