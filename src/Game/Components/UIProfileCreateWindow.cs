@@ -40,9 +40,9 @@ namespace Game.Components
         /// Rejects null, empty and whitespace-only-by-space names: "   " fails, " a " passes and is
         /// trimmed in Create.
         /// </summary>
-        public bool IsValid(string profile)
+        public bool IsValid(string profileName)
         {
-            return !string.IsNullOrEmpty(profile) && profile.Replace(" ", string.Empty).Length > 0;
+            return !string.IsNullOrEmpty(profileName) && profileName.Replace(" ", string.Empty).Length > 0;
         }
 
         public override void Hide()
@@ -65,7 +65,7 @@ namespace Game.Components
             {
                 // Trimming happens before the duplicate check, so " Bob " and "Bob" count as the
                 // same name.
-                string name = (inputField.text).Trim();
+                string name = inputField.text.Trim();
                 if(UserProfileManager.GetInstance().ExistsCheck(name))
                 {
                     UIMessageWindow.instance.ShowDialog(TR._("ui.message.alreadyexistsprofile"));
