@@ -28,10 +28,10 @@ namespace Game.Components
 		/// </summary>
 		public void Awake()
 		{
-			global::TranslationsDataBase.SelectLanguage(TranslationsDataBase.CheckIfLangAvailable(Application.systemLanguage));
+			TranslationsDataBase.SelectLanguage(TranslationsDataBase.CheckIfLangAvailable(Application.systemLanguage));
 			
 			container.sprite = sprites[0];
-			text.text = global::TR._(texts[0]);
+			text.text = TR._(texts[0]);
 			timeout = 0;
 		}
 
@@ -70,7 +70,7 @@ namespace Game.Components
 				currentIndex++;
 
 				container.sprite = sprites[currentIndex];
-				text.text = global::TR._(texts[currentIndex]);
+				text.text = TR._(texts[currentIndex]);
 
 				container.transform.localScale = Vector3.one;
 
