@@ -90,25 +90,22 @@ namespace Game.Components
             iTween.ValueTo(
                 gameObject,
                 iTween.Hash(
-                    new object[]
-                    {
-                        "from",
-                        0f,
-                        "to",
-                        1f,
-                        "time",
-                        1.5f,
-                        "ignoretimescale",
-                        true,
-                        "oncomplete",
-                        "onWaitEnd",
-                        "onCompleteTarget",
-                        gameObject,
-                        "easetype",
-                        iTween.EaseType.linear,
-                        "onupdate",
-                        "onWait"
-                    }
+                    "from",
+                    0f,
+                    "to",
+                    1f,
+                    "time",
+                    1.5f,
+                    "ignoretimescale",
+                    true,
+                    "oncomplete",
+                    "onWaitEnd",
+                    "onCompleteTarget",
+                    gameObject,
+                    "easetype",
+                    iTween.EaseType.linear,
+                    "onupdate",
+                    "onWait"
                     )
                 );
             // Blocks edge scrolling in Update until OnMovingEnd so the view stays still during the
@@ -125,25 +122,22 @@ namespace Game.Components
             iTween.ValueTo(
                 gameObject,
                 iTween.Hash(
-                    new object[]
-                    {
-                        "from",
-                        0f,
-                        "to",
-                        1f,
-                        "time",
-                        2f,
-                        "ignoretimescale",
-                        true,
-                        "oncomplete",
-                        "OnMovingEnd",
-                        "onCompleteTarget",
-                        gameObject,
-                        "easetype",
-                        iTween.EaseType.linear,
-                        "onupdate",
-                        "onUpdate"
-                    }
+                    "from",
+                    0f,
+                    "to",
+                    1f,
+                    "time",
+                    2f,
+                    "ignoretimescale",
+                    true,
+                    "oncomplete",
+                    "OnMovingEnd",
+                    "onCompleteTarget",
+                    gameObject,
+                    "easetype",
+                    iTween.EaseType.linear,
+                    "onupdate",
+                    "onUpdate"
                     )
                 );
         }
